@@ -10,7 +10,6 @@ using VideoOS.Platform;
 using VideoOS.Platform.Background;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.License;
-using VideoOS.Platform.Live;
 using System.Drawing.Imaging;
 using VideoOS.Platform.Util;
 using VideoOS.Platform.Admin;

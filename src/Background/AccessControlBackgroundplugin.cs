@@ -56,6 +56,7 @@ namespace AccessControl.Background
         /// </summary>
         private static bool _disconnected = true;
         private object configRef;
+        private volatile bool _closing;
         private object msgRef;
 
         /// <summary>
@@ -86,6 +87,7 @@ namespace AccessControl.Background
             // client is disposed. This stops a late configuration change from starting a new
             // connection thread during shutdown.
             EnvironmentManager.Instance.EnableConfigurationChangedService = false;
+            _closing = true;
             if(configRef != null)
             {
                 EnvironmentManager.Instance.UnRegisterReceiver(configRef);
@@ -747,9 +749,9 @@ namespace AccessControl.Background
         }
 
         /// <summary>
-        /// Connects and authenticates, retrying every 20 s until it succeeds or an exception ends
-        /// the thread. An existing client is disposed first so that monitoring can be started
-        /// afresh on a new client.
+        /// Connects and authenticates, retrying every 20 s until it succeeds, Close is called or an
+        /// exception ends the thread. An existing client is disposed first so that monitoring can be
+        /// started afresh on a new client.
         /// </summary>
         private void ConnectionWorker()
         {
@@ -774,7 +776,7 @@ namespace AccessControl.Background
                     }
                 }
 
-                for (;;)
+                while (!_closing)
                 {
                     if (Net2Client == null)
                     {
@@ -815,8 +817,9 @@ namespace AccessControl.Background
                             break;
                         }
                     }
-                    // Waits 20 seconds, in 1 s steps, before the next attempt.
-                    for (int i = 1; i <= 20; i++)
+                    // Waits 20 seconds, in 1 s steps, before the next attempt; Close ends the
+                    // wait and the attempts.
+                    for (int i = 1; i <= 20 && !_closing; i++)
                     {
                         Thread.Sleep(1000);
                     }

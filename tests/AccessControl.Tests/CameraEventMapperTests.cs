@@ -1,0 +1,65 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using AccessControl.Admin;
+using AccessControl.Classes;
+using Xunit;
+
+namespace AccessControl.Tests
+{
+    [Collection("Plugin")]
+    public class CameraEventMapperTests
+    {
+        private readonly PluginFixture _plugin;
+
+        public CameraEventMapperTests(PluginFixture plugin)
+        {
+            _plugin = plugin;
+        }
+
+        private static void Open(ViewItemConfiguration viewItem, System.Action<Form> action, string button)
+        {
+            Modal.Answer(dialog =>
+            {
+                action(dialog);
+                PluginFixture.Find<Button>(dialog, button).PerformClick();
+            });
+            using (var mapper = new CameraEventMapper("Front door", "Front camera", viewItem))
+            {
+                mapper.ShowDialog();
+            }
+        }
+
+        [Fact]
+        public void Ok_keeps_the_mapping_cancel_drops_it_and_the_window_comes_back_where_it_was()
+        {
+            var viewItem = new ViewItemConfiguration();
+            Open(viewItem, dialog =>
+            {
+                PluginFixture.Map(dialog, "Door forced (92)", "Alarm event");
+                PluginFixture.Map(dialog, "Door forced (92)", "Record event");
+            }, "OKButton");
+            var mapping = (EventMapping)viewItem.EventMappingTable[92];
+            Assert.Equal(new[] { _plugin.AlarmEvent.FQID, _plugin.RecordEvent.FQID }, mapping.MileEventList);
+
+            Open(viewItem, dialog =>
+            {
+                var mapped = PluginFixture.Nodes(PluginFixture.Find<TreeView>(dialog, "eventTreeView").Nodes).Single(n => n.Text == "Door forced (92)");
+                Assert.Equal(new[] { "Alarm event", "Record event" }, mapped.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                PluginFixture.Map(dialog, "Door Closed (14)", "Alarm event");
+
+                PluginFixture.Find<Button>(dialog, "showAllButton").PerformClick();
+                var tree = Application.OpenForms.OfType<EventMapTree>().Single();
+                Assert.True(tree.Visible && !tree.MyClosed);
+                Assert.Equal(1d, tree.Opacity);
+                PluginFixture.Find<Button>(dialog, "hideAllButton").PerformClick();
+                Assert.Equal(0d, tree.Opacity);
+                dialog.SetBounds(40, 50, 700, 400);
+            }, "cancelButton");
+            Assert.Empty(((EventMapping)viewItem.EventMappingTable[14]).MileEventList);
+            Assert.Empty(Application.OpenForms.OfType<EventMapTree>());
+
+            Open(viewItem, dialog => Assert.Equal(new Rectangle(40, 50, 700, 400), dialog.Bounds), "cancelButton");
+        }
+    }
+}
