@@ -532,8 +532,9 @@ namespace AccessControl.Background
 
         /// <summary>
         /// ACU online and not-responding events first update the online state of every door whose
-        /// serial matches the event address. Every access event, including those two, then goes to
-        /// device triggers, general triggers and alarms.
+        /// serial matches the event address; doors not yet given an ACU are passed over. Every
+        /// access event, including those two, then goes to device triggers, general triggers and
+        /// alarms.
         /// </summary>
         private void AccessEvent(EventStruct e)
         {
@@ -545,7 +546,7 @@ namespace AccessControl.Background
                     {
                         foreach (var item in _doors)
                         {
-                            if (e.Address.ToString() == item.Properties[doorSerial])
+                            if (item.Properties.ContainsKey(doorSerial) && e.Address.ToString() == item.Properties[doorSerial])
                             {
                                 DoorOnline[item] = true;
                                 EventServerControl.Instance.ItemStatusChanged(item);
@@ -558,7 +559,7 @@ namespace AccessControl.Background
                     {
                         foreach (var item in _doors)
                         {
-                            if (e.Address.ToString() == item.Properties[doorSerial])
+                            if (item.Properties.ContainsKey(doorSerial) && e.Address.ToString() == item.Properties[doorSerial])
                             {
                                 DoorOnline[item] = false;
                                 EventServerControl.Instance.ItemStatusChanged(item);

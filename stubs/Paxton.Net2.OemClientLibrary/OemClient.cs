@@ -71,7 +71,7 @@ namespace Paxton.Net2.OemClientLibrary
         {
             lock (_lock)
             {
-                _acus[serial] = new Acu { Name = name, Status = OemClient.DoorStatusFlags.Closed };
+                _acus[serial] = new Acu { Name = name, Status = OemClient.DoorStatusFlags.DoorClosed | OemClient.DoorStatusFlags.DoorLocked | OemClient.DoorStatusFlags.AcuOnline };
             }
         }
 
@@ -238,7 +238,8 @@ namespace Paxton.Net2.OemClientLibrary
     public class OemClient : IDisposable
     {
         /// <summary>
-        /// A closed, locked and online door reports 14, the "Door closed" status.
+        /// A closed, locked and online door, as each ACU starts, reports 14, the "Door closed"
+        /// status.
         /// </summary>
         [Flags]
         public enum DoorStatusFlags
@@ -249,8 +250,7 @@ namespace Paxton.Net2.OemClientLibrary
             DoorLocked = 4,
             AcuOnline = 8,
             AlarmActive = 16,
-            Lockdown = 32,
-            Closed = DoorClosed | DoorLocked | AcuOnline
+            Lockdown = 32
         }
 
         private readonly Net2Server _server;

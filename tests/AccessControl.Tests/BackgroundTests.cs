@@ -17,6 +17,7 @@ namespace AccessControl.Tests
     [Collection("Plugin")]
     public class BackgroundTests
     {
+        private const Flags Closed = Flags.DoorClosed | Flags.DoorLocked | Flags.AcuOnline;
         private readonly PluginFixture _plugin;
 
         public BackgroundTests(PluginFixture plugin)
@@ -164,7 +165,7 @@ namespace AccessControl.Tests
                 bool refreshed = false;
                 Action<Item> onStatus = item => refreshed |= item.Equals(door);
                 EventServerControl.Instance.StatusChanged += onStatus;
-                _plugin.Net2.RaiseStatusChange(1003, (short)(Flags.Closed | Flags.AlarmActive));
+                _plugin.Net2.RaiseStatusChange(1003, (short)(Closed | Flags.AlarmActive));
                 Wait.Until(() => refreshed);
                 EventServerControl.Instance.StatusChanged -= onStatus;
                 Assert.Equal(events, _plugin.Events.Count);
@@ -200,23 +201,23 @@ namespace AccessControl.Tests
                 Command(door, "OPENDOOR");
                 Assert.Equal(Flags.DoorOpen | Flags.AcuOnline, _plugin.DoorStatus(1001));
                 Command(door, "CLOSEDOOR");
-                Assert.Equal(Flags.Closed, _plugin.DoorStatus(1001));
-                _plugin.Net2.RaiseStatusChange(1001, (short)(Flags.Closed | Flags.AlarmActive));
+                Assert.Equal(Closed, _plugin.DoorStatus(1001));
+                _plugin.Net2.RaiseStatusChange(1001, (short)(Closed | Flags.AlarmActive));
                 Command(door, "SILENCEALARM");
-                Assert.Equal(Flags.Closed, _plugin.DoorStatus(1001));
+                Assert.Equal(Closed, _plugin.DoorStatus(1001));
 
                 Command(server, "INITIATELOCKDOWN");
-                Assert.Equal(Flags.Closed | Flags.Lockdown, _plugin.DoorStatus(1003));
+                Assert.Equal(Closed | Flags.Lockdown, _plugin.DoorStatus(1003));
                 Command(server, "ENDLOCKDOWN");
-                Assert.Equal(Flags.Closed, _plugin.DoorStatus(1003));
-                _plugin.Net2.RaiseStatusChange(1002, (short)(Flags.Closed | Flags.AlarmActive));
+                Assert.Equal(Closed, _plugin.DoorStatus(1003));
+                _plugin.Net2.RaiseStatusChange(1002, (short)(Closed | Flags.AlarmActive));
                 Command(server, "SILENCEALARMS");
-                Assert.Equal(Flags.Closed, _plugin.DoorStatus(1002));
+                Assert.Equal(Closed, _plugin.DoorStatus(1002));
 
                 int log = _plugin.Log.Length;
                 Command(door, "INITIATELOCKDOWN");
                 Assert.Contains("NotAuthorizedMIPException", _plugin.Log.Since(log));
-                Assert.Equal(Flags.Closed, _plugin.DoorStatus(1001));
+                Assert.Equal(Closed, _plugin.DoorStatus(1001));
 
                 // A door on an ACU that the Net2 server does not know, saved without telling
                 // the background plugin.

@@ -126,8 +126,12 @@ namespace AccessControl.Tests
                 Assert.Equal("1", Flag("DoorClosed"));
                 Assert.Equal("0", Flag("DoorOpen"));
 
+                // A door that was added but not yet saved has no ACU, and does not stop the alarm.
+                _plugin.NewItem(_plugin.DoorNode, _plugin.Server);
+                int events = _plugin.Events.Count;
                 _plugin.Net2.RaiseAccessEvent(1003, 500);
-                Wait.Until(() => manager.GetOperationalState(door) == OperationalState.Error);
+                Wait.Until(() => _plugin.Events.Count > events);
+                Assert.Equal(OperationalState.Error, manager.GetOperationalState(door));
                 _plugin.Net2.RaiseAccessEvent(1003, 501);
                 Wait.Until(() => manager.GetOperationalState(door) == OperationalState.Ok);
 
