@@ -42,6 +42,20 @@ namespace AccessControl.Tests
             return (AnalyticsEvent)_plugin.Since(_plugin.Events, events).Single().Data;
         }
 
+        /// <summary>
+        /// Saves a password on the server item and has the Net2 server ask to authenticate again,
+        /// until the background plugin has tried once.
+        /// </summary>
+        private void ReauthenticateWith(Item server, string password)
+        {
+            server.Properties["PASSWORD"] = password;
+            Configuration.Instance.SaveItemConfiguration(AccessControlDefinition.AccessControlPluginId, server);
+            int log = _plugin.Log.Length;
+            _plugin.Net2.GoDown();
+            _plugin.Net2.GoUp(true);
+            _plugin.Log.WaitFor(log, "attempt to authenticate");
+        }
+
         [Fact]
         public void Connection_follows_the_net2_server_and_reauthenticates()
         {
@@ -73,12 +87,7 @@ namespace AccessControl.Tests
         {
             var manager = _plugin.ServerNode.ItemManager;
             Item server = _plugin.Server;
-            server.Properties["PASSWORD"] = "wrong";
-            Configuration.Instance.SaveItemConfiguration(AccessControlDefinition.AccessControlPluginId, server);
-            int log = _plugin.Log.Length;
-            _plugin.Net2.GoDown();
-            _plugin.Net2.GoUp(true);
-            _plugin.Log.WaitFor(log, "attempt to authenticate");
+            ReauthenticateWith(server, "wrong");
             Assert.True(AccessControlBackgroundplugin.Disconnected);
 
             server.Properties["PASSWORD"] = PluginFixture.Password;
@@ -95,12 +104,7 @@ namespace AccessControl.Tests
             {
                 Item door = _plugin.AddDoor("Front door", new Item[0]);
                 AccessEvent(1001, 20);
-                server.Properties["PASSWORD"] = "wrong";
-                Configuration.Instance.SaveItemConfiguration(AccessControlDefinition.AccessControlPluginId, server);
-                int log = _plugin.Log.Length;
-                _plugin.Net2.GoDown();
-                _plugin.Net2.GoUp(true);
-                _plugin.Log.WaitFor(log, "attempt to authenticate");
+                ReauthenticateWith(server, "wrong");
 
                 var closing = new Thread(_plugin.Background.Close);
                 closing.Start();
@@ -109,7 +113,7 @@ namespace AccessControl.Tests
 
                 _plugin.Background = new AccessControlBackgroundplugin();
                 _plugin.Background.Init();
-                log = _plugin.Log.Length;
+                int log = _plugin.Log.Length;
                 Command(door, "OPENDOOR");
                 Assert.Contains("TriggerReceiver no Net2Client", _plugin.Log.Since(log));
             }
