@@ -1,3 +1,4 @@
+// Part of the host stand-in: the layout of its one window.
 namespace PluginHost
 {
     partial class HostForm

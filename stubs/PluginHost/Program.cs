@@ -51,7 +51,7 @@ namespace PluginHost
 
             Application.EnableVisualStyles();
             _form = new HostForm(_definition, hostServerId);
-            new Thread(ReadCommands) { Name = "StandardInput", IsBackground = true }.Start();
+            _form.Shown += (sender, e) => new Thread(ReadCommands) { Name = "StandardInput", IsBackground = true }.Start();
             Application.Run(_form);
 
             foreach (BackgroundPlugin plugin in services)

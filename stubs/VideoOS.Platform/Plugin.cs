@@ -50,18 +50,14 @@ namespace VideoOS.Platform
                         List<ItemNode> children)
         {
             Kind = kind;
-            ParentKind = parentKind;
             Name = name;
-            Image = image;
             NamePlural = namePlural;
             ItemManager = itemManager;
             Children = children ?? new List<ItemNode>();
         }
 
         public Guid Kind { get; private set; }
-        public Guid ParentKind { get; private set; }
         public string Name { get; private set; }
-        public Image Image { get; private set; }
         public string NamePlural { get; private set; }
         public ItemManager ItemManager { get; private set; }
         public List<ItemNode> Children { get; private set; }
@@ -79,12 +75,10 @@ namespace VideoOS.Platform
         {
             DisplayText = displayText;
             Command = command;
-            Icon = icon;
         }
 
         public string DisplayText { get; private set; }
         public string Command { get; private set; }
-        public Icon Icon { get; private set; }
     }
 }
 

@@ -11,11 +11,9 @@ namespace VideoOS.Platform
         public SecurityAction(string action, string displayName)
         {
             Action = action;
-            DisplayName = displayName;
         }
 
         public string Action { get; private set; }
-        public string DisplayName { get; private set; }
     }
 
     public class NotAuthorizedMIPException : Exception
