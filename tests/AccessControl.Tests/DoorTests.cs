@@ -52,9 +52,7 @@ namespace AccessControl.Tests
                 Assert.Equal("1002", door.Properties["DOORSERIAL"]);
                 Assert.Equal("2", door.Properties["CameraCount"]);
                 Assert.Equal(_plugin.BackCamera.FQID, new FQID(door.Properties["RelatedFQID0"]));
-                var data = new XmlDocument();
-                data.InnerXml = Compress.InflateXml(door.Properties["XML0"]).Replace("&lt;", "<").Replace("&gt;", ">");
-                var mapping = (EventMapping)new ViewItemConfiguration(data).EventMappingTable[92];
+                var mapping = (EventMapping)PluginFixture.Mapping(door.Properties["XML0"]).EventMappingTable[92];
                 Assert.Equal(new[] { _plugin.AlarmEvent.FQID }, mapping.MileEventList);
 
                 using (var form = PluginFixture.Show(manager.GenerateDetailUserControl()))

@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
+using AccessControl.Classes;
 using AccessControl.Background;
 using Paxton.Net2.OemClientLibrary;
 using VideoOS.Platform;
@@ -220,6 +222,16 @@ namespace AccessControl.Tests
             owner.GetType().GetMethod("OnEventNodeClicked", BindingFlags.NonPublic | BindingFlags.Instance)
                  .Invoke(owner, new object[] { tree, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0) });
             Find<Button>(owner, "copyRightButton").PerformClick();
+        }
+
+        /// <summary>
+        /// A mapping read back from its compressed item property, as the plug-in reads it.
+        /// </summary>
+        public static ViewItemConfiguration Mapping(string property)
+        {
+            var data = new XmlDocument();
+            data.InnerXml = Compress.InflateXml(property).Replace("&lt;", "<").Replace("&gt;", ">");
+            return new ViewItemConfiguration(data);
         }
 
         public static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)

@@ -66,9 +66,7 @@ namespace AccessControl.Tests
                 property = Compress.Deflate(ms);
             }
 
-            var data = new XmlDocument();
-            data.InnerXml = Compress.InflateXml(property).Replace("&lt;", "<").Replace("&gt;", ">");
-            Hashtable read = new ViewItemConfiguration(data).EventMappingTable;
+            Hashtable read = PluginFixture.Mapping(property).EventMappingTable;
             Assert.Equal(2, read.Count);
             Assert.Equal(new[] { _plugin.AlarmEvent.FQID, _plugin.RecordEvent.FQID }, ((EventMapping)read[92]).MileEventList);
             Assert.Empty(((EventMapping)read[20]).MileEventList);

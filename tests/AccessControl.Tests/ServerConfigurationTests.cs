@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml;
 using AccessControl.Classes;
 using VideoOS.Platform;
 using Xunit;
@@ -15,16 +14,6 @@ namespace AccessControl.Tests
         public ServerConfigurationTests(PluginFixture plugin)
         {
             _plugin = plugin;
-        }
-
-        /// <summary>
-        /// The system-wide mapping as LoadSystemConfiguration reads it from the server item.
-        /// </summary>
-        internal static ViewItemConfiguration SystemMapping(Item server)
-        {
-            var data = new XmlDocument();
-            data.InnerXml = Compress.InflateXml(server.Properties["XML"]).Replace("&lt;", "<").Replace("&gt;", ">");
-            return new ViewItemConfiguration(data);
         }
 
         [Fact]
@@ -58,7 +47,7 @@ namespace AccessControl.Tests
                 Assert.Equal("3", server.Properties["DOORS"]);
                 Assert.Equal("Back door", server.Properties["DOOR1"]);
                 Assert.Equal("1002", server.Properties["DOOR1SERIAL"]);
-                var mapping = (EventMapping)SystemMapping(server).EventMappingTable[20];
+                var mapping = (EventMapping)PluginFixture.Mapping(server.Properties["XML"]).EventMappingTable[20];
                 Assert.Equal(new[] { _plugin.RecordEvent.FQID }, mapping.MileEventList);
 
                 // The latest server's mapping is the one the background plugin now follows.
