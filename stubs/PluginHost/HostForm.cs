@@ -105,7 +105,7 @@ namespace PluginHost
             }
         }
 
-        private void itemTreeView_AfterSelect(object sender, TreeViewEventArgs e)
+        private void ClearDetail()
         {
             if (_activeManager != null)
                 _activeManager.ClearUserControl();
@@ -114,7 +114,11 @@ namespace PluginHost
             detailPanel.Controls.Clear();
             saveButton.Enabled = false;
             statusLabel.Text = "";
+        }
 
+        private void itemTreeView_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            ClearDetail();
             UserControl control = null;
             if (e.Node.Tag is PluginDefinition)
             {
@@ -182,9 +186,7 @@ namespace PluginHost
 
         private void AddItem(KindTag kind)
         {
-            var suggested = new FQID(_hostServerId, kind.Parent != null ? kind.Parent.FQID.ObjectId : Guid.Empty,
-                Guid.NewGuid(), FolderType.No, kind.Node.Kind);
-            Item item = kind.Node.ItemManager.CreateItem(kind.Parent, suggested);
+            Item item = Create(kind.Node, kind.Parent, _hostServerId);
             if (item == null)
                 return;
             FillTree();
@@ -192,19 +194,37 @@ namespace PluginHost
         }
 
         /// <summary>
-        /// Deletes the item's children first, through their own managers.
+        /// Has the kind's manager create an item under the parent, suggesting a new id.
+        /// </summary>
+        internal static Item Create(ItemNode node, Item parent, ServerId hostServerId)
+        {
+            var suggested = new FQID(hostServerId, parent != null ? parent.FQID.ObjectId : Guid.Empty,
+                Guid.NewGuid(), FolderType.No, node.Kind);
+            return node.ItemManager.CreateItem(parent, suggested);
+        }
+
+        /// <summary>
+        /// The detail of the deleted item, or of a child of it, is cleared.
         /// </summary>
         private void DeleteItem(ItemNode node, Item item)
+        {
+            Delete(node, item);
+            if (_activeItem != null && (_activeItem.FQID.Equals(item.FQID) || _activeItem.FQID.ParentId == item.FQID.ObjectId))
+                ClearDetail();
+            FillTree();
+        }
+
+        /// <summary>
+        /// Deletes the item's children first, through their own managers.
+        /// </summary>
+        internal static void Delete(ItemNode node, Item item)
         {
             foreach (ItemNode childNode in node.Children)
             {
                 foreach (Item child in childNode.ItemManager.GetItems(item))
-                    DeleteItem(childNode, child);
+                    Delete(childNode, child);
             }
             node.ItemManager.DeleteItem(item);
-            if (node.ItemManager == _activeManager)
-                itemTreeView.SelectedNode = null;
-            FillTree();
         }
 
         /// <summary>
@@ -238,14 +258,22 @@ namespace PluginHost
             return text;
         }
 
+        /// <summary>
+        /// Item managers are called from the window's thread only.
+        /// </summary>
         private void OnStatusChanged(Item item)
+        {
+            if (IsHandleCreated)
+                BeginInvoke(new Action(() => PrintStatus(item)));
+        }
+
+        private void PrintStatus(Item item)
         {
             ItemNode node = AllNodes(_definition.ItemNodes).FirstOrDefault(n => n.Kind == item.FQID.Kind);
             if (node == null)
                 return;
             Console.Out.WriteLine("STATUS " + StatusText(node.ItemManager, item));
-            if (IsHandleCreated)
-                BeginInvoke(new Action(ShowStatus));
+            ShowStatus();
         }
 
         private void HostForm_FormClosed(object sender, FormClosedEventArgs e)

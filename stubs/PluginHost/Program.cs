@@ -8,6 +8,7 @@
 //   command <item name> <COMMAND>   an operator command to a Net2 server or door item
 //   quit                            closes the window
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -17,6 +18,7 @@ using Paxton.Net2.OemClientLibrary;
 using VideoOS.Platform;
 using VideoOS.Platform.Background;
 using VideoOS.Platform.Data;
+using VideoOS.Platform.License;
 using VideoOS.Platform.Messaging;
 using Message = VideoOS.Platform.Messaging.Message;
 
@@ -39,15 +41,7 @@ namespace PluginHost
             EnvironmentManager.Instance.RegisterReceiver(PrintTrigger, new MessageIdFilter(MessageId.Control.TriggerCommand));
 
             _definition = new AccessControlDefinition();
-            _definition.Init();
-            foreach (ItemNode node in HostForm.AllNodes(_definition.ItemNodes))
-            {
-                SecurityAccess.RegisterSecurityActions(node.Kind, node.SecurityActions);
-                node.ItemManager.Init();
-            }
-            var services = _definition.BackgroundPlugins.Where(p => p.TargetEnvironments.Contains(EnvironmentType.Service)).ToList();
-            foreach (BackgroundPlugin plugin in services)
-                plugin.Init();
+            List<BackgroundPlugin> services = Load(_definition);
 
             Application.EnableVisualStyles();
             _form = new HostForm(_definition, hostServerId);
@@ -60,6 +54,26 @@ namespace PluginHost
                 node.ItemManager.Close();
             _definition.Close();
             Console.Out.WriteLine("Closed");
+        }
+
+        /// <summary>
+        /// Loads the plug-in as the host does: its definition, item managers and licence request,
+        /// then the background plugins that run in the event service, which it gives back.
+        /// </summary>
+        internal static List<BackgroundPlugin> Load(PluginDefinition definition)
+        {
+            definition.Init();
+            foreach (ItemNode node in HostForm.AllNodes(definition.ItemNodes))
+            {
+                SecurityAccess.RegisterSecurityActions(node.Kind, node.SecurityActions);
+                node.ItemManager.Init();
+            }
+            foreach (LicenseInformation licence in definition.PluginLicenseRequest)
+                Console.Out.WriteLine("LICENCE {0}: {1}, expires {2:u}", licence.Name, licence.TrialMode ? "trial" : "not a trial", licence.Expire);
+            var services = definition.BackgroundPlugins.Where(p => p.TargetEnvironments.Contains(EnvironmentType.Service)).ToList();
+            foreach (BackgroundPlugin plugin in services)
+                plugin.Init();
+            return services;
         }
 
         private static void ReadCommands()
