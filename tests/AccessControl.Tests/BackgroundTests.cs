@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using AccessControl.Background;
 using Paxton.Net2.OemClientLibrary;
+using PluginHost;
 using VideoOS.Platform;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Messaging;
@@ -23,11 +24,6 @@ namespace AccessControl.Tests
         public BackgroundTests(PluginFixture plugin)
         {
             _plugin = plugin;
-        }
-
-        private static void Command(Item item, string command)
-        {
-            EnvironmentManager.Instance.SendMessage(new Message(MessageId.Control.TriggerCommand) { Data = command }, item.FQID, null);
         }
 
         /// <summary>
@@ -114,7 +110,7 @@ namespace AccessControl.Tests
                 _plugin.Background = new AccessControlBackgroundplugin();
                 _plugin.Background.Init();
                 int log = _plugin.Log.Length;
-                Command(door, "OPENDOOR");
+                HostForm.SendCommand(door, "OPENDOOR");
                 Assert.Contains("TriggerReceiver no Net2Client", _plugin.Log.Since(log));
             }
             finally
@@ -133,7 +129,7 @@ namespace AccessControl.Tests
         {
             try
             {
-                Item door = _plugin.AddDoor("Back door", new Item[] { _plugin.FrontCamera }, "Door forced (92)", "Record event");
+                Item door = _plugin.AddDoor("Back door", new Item[] { _plugin.FrontCamera }, "Door forced (92)", "Door forced recording");
                 int triggers = _plugin.Triggers.Count;
                 AnalyticsEvent alarm = AccessEvent(1002, 20);
                 Assert.Equal("Net2 Access permitted - token only (20)", alarm.EventHeader.Message);
@@ -202,24 +198,24 @@ namespace AccessControl.Tests
             try
             {
                 Item door = _plugin.AddDoor("Front door", new Item[0]);
-                Command(door, "OPENDOOR");
+                HostForm.SendCommand(door, "OPENDOOR");
                 Assert.Equal(Flags.DoorOpen | Flags.AcuOnline, _plugin.DoorStatus(1001));
-                Command(door, "CLOSEDOOR");
+                HostForm.SendCommand(door, "CLOSEDOOR");
                 Assert.Equal(Closed, _plugin.DoorStatus(1001));
                 _plugin.Net2.RaiseStatusChange(1001, (short)(Closed | Flags.AlarmActive));
-                Command(door, "SILENCEALARM");
+                HostForm.SendCommand(door, "SILENCEALARM");
                 Assert.Equal(Closed, _plugin.DoorStatus(1001));
 
-                Command(server, "INITIATELOCKDOWN");
+                HostForm.SendCommand(server, "INITIATELOCKDOWN");
                 Assert.Equal(Closed | Flags.Lockdown, _plugin.DoorStatus(1003));
-                Command(server, "ENDLOCKDOWN");
+                HostForm.SendCommand(server, "ENDLOCKDOWN");
                 Assert.Equal(Closed, _plugin.DoorStatus(1003));
                 _plugin.Net2.RaiseStatusChange(1002, (short)(Closed | Flags.AlarmActive));
-                Command(server, "SILENCEALARMS");
+                HostForm.SendCommand(server, "SILENCEALARMS");
                 Assert.Equal(Closed, _plugin.DoorStatus(1002));
 
                 int log = _plugin.Log.Length;
-                Command(door, "INITIATELOCKDOWN");
+                HostForm.SendCommand(door, "INITIATELOCKDOWN");
                 Assert.Contains("NotAuthorizedMIPException", _plugin.Log.Since(log));
                 Assert.Equal(Closed, _plugin.DoorStatus(1001));
 
@@ -229,7 +225,7 @@ namespace AccessControl.Tests
                 door.Properties["DOORSERIAL"] = "9999";
                 Configuration.Instance.SaveItemConfiguration(AccessControlDefinition.AccessControlPluginId, door);
                 EnvironmentManager.Instance.EnableConfigurationChangedService = true;
-                Command(door, "OPENDOOR");
+                HostForm.SendCommand(door, "OPENDOOR");
                 Assert.Contains("can't Open door 9999. Last error message=ACU 9999 is not known", _plugin.Log.Since(log));
             }
             finally

@@ -24,7 +24,7 @@ namespace AccessControl.Tests
                 action(dialog);
                 PluginFixture.Find<Button>(dialog, button).PerformClick();
             });
-            using (var mapper = new CameraEventMapper("Front door", "Front camera", viewItem))
+            using (var mapper = new CameraEventMapper("Front door", "Front door camera", viewItem))
             {
                 mapper.ShowDialog();
             }
@@ -36,8 +36,8 @@ namespace AccessControl.Tests
             var viewItem = new ViewItemConfiguration();
             Open(viewItem, dialog =>
             {
-                PluginFixture.Map(dialog, "Door forced (92)", "Alarm event");
-                PluginFixture.Map(dialog, "Door forced (92)", "Record event");
+                PluginFixture.Map(dialog, "Door forced (92)", "Door forced alarm");
+                PluginFixture.Map(dialog, "Door forced (92)", "Door forced recording");
             }, "OKButton");
             var mapping = (EventMapping)viewItem.EventMappingTable[92];
             Assert.Equal(new[] { _plugin.AlarmEvent.FQID, _plugin.RecordEvent.FQID }, mapping.MileEventList);
@@ -45,13 +45,12 @@ namespace AccessControl.Tests
             Open(viewItem, dialog =>
             {
                 var mapped = PluginFixture.Nodes(PluginFixture.Find<TreeView>(dialog, "eventTreeView").Nodes).Single(n => n.Text == "Door forced (92)");
-                Assert.Equal(new[] { "Alarm event", "Record event" }, mapped.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                PluginFixture.Map(dialog, "Door Closed (14)", "Alarm event");
+                Assert.Equal(new[] { "Door forced alarm", "Door forced recording" }, mapped.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                PluginFixture.Map(dialog, "Door Closed (14)", "Door forced alarm");
 
                 PluginFixture.Find<Button>(dialog, "showAllButton").PerformClick();
                 var tree = Application.OpenForms.OfType<EventMapTree>().Single();
-                Assert.True(tree.Visible && !tree.MyClosed);
-                Assert.Equal(1d, tree.Opacity);
+                Assert.Contains("Door forced (92)", PluginFixture.Nodes(PluginFixture.Find<TreeView>(tree, "mapTreeView").Nodes).Select(n => n.Text));
                 PluginFixture.Find<Button>(dialog, "hideAllButton").PerformClick();
                 Assert.Equal(0d, tree.Opacity);
                 dialog.SetBounds(40, 50, 700, 400);

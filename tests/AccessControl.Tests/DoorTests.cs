@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using AccessControl.Classes;
+using PluginHost;
 using VideoOS.Platform;
 using Xunit;
 
@@ -29,17 +29,16 @@ namespace AccessControl.Tests
                 {
                     door = _plugin.NewItem(_plugin.DoorNode, _plugin.Server);
                     Assert.Equal("Front door", door.Name);
-                    SecurityAccess.CheckPermission(door, "OPENDOOR");
                     manager.FillUserControl(door);
                     var combo = PluginFixture.Find<ComboBox>(form, "doorComboBox");
                     combo.SelectedItem = combo.Items.Cast<ListViewItem>().Single(i => i.Text == "Back door");
                     foreach (Item device in new Item[] { _plugin.FrontCamera, _plugin.BackCamera, _plugin.Microphone, _plugin.FrontCamera })
                         PluginFixture.Pick(form, device);
                     var devices = PluginFixture.Find<ListView>(form, "cameraListView");
-                    Assert.Equal(new[] { "Front camera", "Back camera", "Lobby microphone" }, devices.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    Assert.Equal(new[] { "Front door camera", "Back door camera", "Front door microphone" }, devices.Items.Cast<ListViewItem>().Select(i => i.Text));
 
-                    PluginFixture.MapDevice(form, 0, dialog => PluginFixture.Map(dialog, "Door forced (92)", "Record event"), "OKButton");
-                    PluginFixture.MapDevice(form, 1, dialog => PluginFixture.Map(dialog, "Door forced (92)", "Alarm event"), "OKButton");
+                    PluginFixture.MapDevice(form, 0, dialog => PluginFixture.Map(dialog, "Door forced (92)", "Door forced recording"), "OKButton");
+                    PluginFixture.MapDevice(form, 1, dialog => PluginFixture.Map(dialog, "Door forced (92)", "Door forced alarm"), "OKButton");
                     devices.Items[0].Selected = true;
                     var warning = Modal.AnswerMessage(DialogResult.Yes);
                     PluginFixture.Field<ToolStripMenuItem>(form.Controls[0], "deleteToolStripMenuItem").PerformClick();
@@ -52,16 +51,33 @@ namespace AccessControl.Tests
                 Assert.Equal("1002", door.Properties["DOORSERIAL"]);
                 Assert.Equal("2", door.Properties["CameraCount"]);
                 Assert.Equal(_plugin.BackCamera.FQID, new FQID(door.Properties["RelatedFQID0"]));
-                var mapping = (EventMapping)PluginFixture.Mapping(door.Properties["XML0"]).EventMappingTable[92];
-                Assert.Equal(new[] { _plugin.AlarmEvent.FQID }, mapping.MileEventList);
 
                 using (var form = PluginFixture.Show(manager.GenerateDetailUserControl()))
                 {
                     manager.FillUserControl(door);
                     Assert.Equal("Back door", ((ListViewItem)PluginFixture.Find<ComboBox>(form, "doorComboBox").SelectedItem).Text);
-                    Assert.Equal(new[] { "Back camera", "Lobby microphone" },
-                        PluginFixture.Find<ListView>(form, "cameraListView").Items.Cast<ListViewItem>().Select(i => i.Text));
+                    var devices = PluginFixture.Find<ListView>(form, "cameraListView");
+                    Assert.Equal(new[] { "Back door camera", "Front door microphone" }, devices.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    PluginFixture.MapDevice(form, 0, dialog =>
+                    {
+                        var mapped = PluginFixture.Nodes(PluginFixture.Find<TreeView>(dialog, "eventTreeView").Nodes).Single(n => n.Text == "Door forced (92)");
+                        Assert.Equal(new[] { "Door forced alarm" }, mapped.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    }, "cancelButton");
+
+                    // The site's other cameras fill the door up to 15 devices; then neither
+                    // picker opens.
+                    foreach (Item camera in PluginFixture.SiteItems.Where(i => i.FQID.Kind == Kind.Camera && !i.Equals(_plugin.BackCamera)))
+                        PluginFixture.Pick(form, camera);
+                    Assert.Equal(15, devices.Items.Count);
+                    foreach (string button in new[] { "buttonCameraSelect", "buttonMicrophoneSelect" })
+                    {
+                        var refusal = Modal.AnswerMessage(DialogResult.OK);
+                        PluginFixture.Find<Button>(form, button).PerformClick();
+                        Assert.Equal("Your quota of 15 devices is used up!", refusal());
+                    }
                 }
+                HostForm.Delete(_plugin.DoorNode, door);
+                Assert.Empty(manager.GetItems(_plugin.Server));
             }
             finally
             {
@@ -125,6 +141,7 @@ namespace AccessControl.Tests
                 Assert.Equal("0", Flag("DoorOpen"));
 
                 // A door that was added but not yet saved has no ACU, and does not stop the alarm.
+                Assert.True(manager.IsContextMenuValid("ADD"));
                 _plugin.NewItem(_plugin.DoorNode, _plugin.Server);
                 int events = _plugin.Events.Count;
                 _plugin.Net2.RaiseAccessEvent(1003, 500);

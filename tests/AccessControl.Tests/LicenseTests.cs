@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using AccessControl.Admin;
 using VideoOS.Platform;
 using VideoOS.Platform.License;
+using PluginHost;
 using VideoOS.Platform.Messaging;
 using Xunit;
 
@@ -74,7 +75,7 @@ namespace AccessControl.Tests
                 int events = _plugin.Events.Count;
                 _plugin.Net2.RaiseAccessEvent(1001, 20);
                 _plugin.Log.WaitFor(log, "PaxtonEventProcessing: License expired");
-                EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message(MessageId.Control.TriggerCommand) { Data = "OPENDOOR" }, door.FQID, null);
+                HostForm.SendCommand(door, "OPENDOOR");
                 Assert.Contains("TriggerReceiver License expired", _plugin.Log.Since(log));
                 Assert.Equal(events, _plugin.Events.Count);
 

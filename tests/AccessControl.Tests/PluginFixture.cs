@@ -6,10 +6,10 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
-using AccessControl.Classes;
 using AccessControl.Background;
+using Microsoft.Win32;
 using Paxton.Net2.OemClientLibrary;
+using PluginHost;
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 using Xunit;
@@ -23,89 +23,70 @@ namespace AccessControl.Tests
     }
 
     /// <summary>
-    /// A host item with children, as the host's own servers, devices and events are.
-    /// </summary>
-    public class HostItem : Item
-    {
-        public readonly List<Item> Children = new List<Item>();
-
-        public HostItem(ServerId server, Guid kind, string name)
-            : base(new FQID(server, Guid.Empty, Guid.NewGuid(), FolderType.No, kind), name)
-        {
-        }
-
-        public override List<Item> GetChildren()
-        {
-            return Children;
-        }
-    }
-
-    /// <summary>
-    /// The plug-in joined as the host joins it, with a Net2 server of three ACUs and one configured
-    /// Net2 server item whose system-wide mapping sends "Door forced (92)" to AlarmEvent.
+    /// The plug-in loaded by the host stand-in on its site, with one configured Net2 server item
+    /// whose system-wide mapping sends "Door forced (92)" to "Door forced alarm".
     /// </summary>
     public class PluginFixture : IDisposable
     {
-        public const string Password = "secret";
-        public readonly ServerId HostServer = new ServerId("XPCO", "localhost", 7563, Guid.NewGuid());
+        /// <summary>
+        /// The site's OEM password.
+        /// </summary>
+        public const string Password = "net2oem";
+        private const string SettingsKey = @"Software\AccessControl";
+        public readonly ServerId HostServer;
         public readonly AccessControlDefinition Definition = new AccessControlDefinition();
-        public readonly Net2Server Net2 = new Net2Server("localhost", 8025, Password);
-        public readonly HostItem FrontCamera, BackCamera, Microphone, AlarmEvent, RecordEvent;
+        public readonly Net2Server Net2;
+        public readonly Item FrontCamera, BackCamera, Microphone, AlarmEvent, RecordEvent;
         public readonly List<Message> Events = new List<Message>();
         public readonly List<Tuple<Message, FQID, FQID>> Triggers = new List<Tuple<Message, FQID, FQID>>();
         public readonly LogWriter Log = new LogWriter(Console.Out);
+        private readonly string _licenceFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
         public AccessControlBackgroundplugin Background;
         public Item Server;
 
         public PluginFixture()
         {
             Console.SetOut(Log);
-            EnvironmentManager.Instance.LicenseManager.ReservedLicenseManager.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+            EnvironmentManager.Instance.LicenseManager.ReservedLicenseManager.FilePath = _licenceFile;
             EnvironmentManager.Instance.Mode = Mode.ClientLive;
-            Net2.AddAcu(1001, "Front door");
-            Net2.AddAcu(1002, "Back door");
-            Net2.AddAcu(1003, "Store room");
-
-            var recorder = new HostItem(HostServer, Kind.Server, "Recorder");
-            var events = new HostItem(HostServer, Kind.TriggerEvent, "User-defined events");
-            recorder.Children.AddRange(new Item[]
-            {
-                FrontCamera = new HostItem(HostServer, Kind.Camera, "Front camera"),
-                BackCamera = new HostItem(HostServer, Kind.Camera, "Back camera"),
-                Microphone = new HostItem(HostServer, Kind.Microphone, "Lobby microphone"),
-                events
-            });
-            events.Children.AddRange(new Item[]
-            {
-                AlarmEvent = new HostItem(HostServer, Kind.TriggerEvent, "Alarm event"),
-                RecordEvent = new HostItem(HostServer, Kind.TriggerEvent, "Record event")
-            });
-            Configuration.Instance.AddSystemItem(recorder);
+            Net2 = Site.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "site.xml"), out HostServer);
+            FrontCamera = Named("Front door camera");
+            BackCamera = Named("Back door camera");
+            Microphone = Named("Front door microphone");
+            AlarmEvent = Named("Door forced alarm");
+            RecordEvent = Named("Door forced recording");
             EnvironmentManager.Instance.RegisterReceiver((m, d, s) => Add(Events, m), new MessageIdFilter(MessageId.Server.NewEventCommand));
             EnvironmentManager.Instance.RegisterReceiver((m, d, s) => Add(Triggers, Tuple.Create(m, d, s)), new MessageIdFilter(MessageId.Control.TriggerCommand));
+            Background = (AccessControlBackgroundplugin)Program.Load(Definition).Single();
 
-            Definition.Init();
-            foreach (ItemNode node in new[] { ServerNode, DoorNode })
-            {
-                SecurityAccess.RegisterSecurityActions(node.Kind, node.SecurityActions);
-                node.ItemManager.Init();
-            }
-
-            // The server is made before the background plugin starts, so that its first
-            // connection already has the password.
+            // The server is saved with its password before the background plugin hears of it, so
+            // that its first connection already has the password.
+            EnvironmentManager.Instance.EnableConfigurationChangedService = false;
             var manager = ServerNode.ItemManager;
             using (var form = Show(manager.GenerateDetailUserControl()))
             {
-                Server = NewItem(ServerNode, null);
-                manager.FillUserControl(Server);
+                manager.FillUserControl(NewItem(ServerNode, null));
                 Find<TextBox>(form, "passwordTextBox").Text = Password;
                 Find<Button>(form, "refreshButton").PerformClick();
-                Map(Find<Control>(form, "eventMapping"), "Door forced (92)", "Alarm event");
+                Map(Find<Control>(form, "eventMapping"), "Door forced (92)", "Door forced alarm");
                 Assert.True(manager.ValidateAndSaveUserControl());
             }
-            Background = (AccessControlBackgroundplugin)Definition.BackgroundPlugins.Single();
-            Background.Init();
+            EnvironmentManager.Instance.EnableConfigurationChangedService = true;
             Connect();
+        }
+
+        /// <summary>
+        /// The site's own devices and events.
+        /// </summary>
+        public static IEnumerable<Item> SiteItems
+        {
+            get { return All(Configuration.Instance.GetItems(ItemHierarchy.SystemDefined), i => i.GetChildren()); }
+        }
+
+        private static Item Named(string name)
+        {
+            return SiteItems.Single(i => i.Name == name);
         }
 
         public ItemNode ServerNode
@@ -147,8 +128,7 @@ namespace AccessControl.Tests
 
         public Item NewItem(ItemNode node, Item parent)
         {
-            var fqid = new FQID(HostServer, parent != null ? parent.FQID.ObjectId : Guid.Empty, Guid.NewGuid(), FolderType.No, node.Kind);
-            return node.ItemManager.CreateItem(parent, fqid);
+            return HostForm.Create(node, parent, HostServer);
         }
 
         /// <summary>
@@ -158,6 +138,8 @@ namespace AccessControl.Tests
         public Item AddDoor(string acu, Item[] devices, string net2Event = null, string videoEvent = null)
         {
             var manager = DoorNode.ItemManager;
+            // The host offers Add only then; without it, a message box would wait for an answer.
+            Assert.True(manager.IsContextMenuValid("ADD"));
             using (var form = Show(manager.GenerateDetailUserControl()))
             {
                 Item door = NewItem(DoorNode, Server);
@@ -176,7 +158,7 @@ namespace AccessControl.Tests
         public void DeleteDoors()
         {
             foreach (Item door in DoorNode.ItemManager.GetItems(Server))
-                DoorNode.ItemManager.DeleteItem(door);
+                HostForm.Delete(DoorNode, door);
         }
 
         /// <summary>
@@ -224,24 +206,19 @@ namespace AccessControl.Tests
             Find<Button>(owner, "copyRightButton").PerformClick();
         }
 
-        /// <summary>
-        /// A mapping read back from its compressed item property, as the plug-in reads it.
-        /// </summary>
-        public static ViewItemConfiguration Mapping(string property)
+        public static IEnumerable<T> All<T>(IEnumerable<T> items, Func<T, IEnumerable<T>> children)
         {
-            var data = new XmlDocument();
-            data.InnerXml = Compress.InflateXml(property).Replace("&lt;", "<").Replace("&gt;", ">");
-            return new ViewItemConfiguration(data);
+            foreach (T item in items)
+            {
+                yield return item;
+                foreach (T child in All(children(item), children))
+                    yield return child;
+            }
         }
 
         public static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
         {
-            foreach (TreeNode node in nodes)
-            {
-                yield return node;
-                foreach (TreeNode child in Nodes(node.Nodes))
-                    yield return child;
-            }
+            return All(nodes.Cast<TreeNode>(), n => n.Nodes.Cast<TreeNode>());
         }
 
         /// <summary>
@@ -281,6 +258,8 @@ namespace AccessControl.Tests
         public void Dispose()
         {
             Background.Close();
+            Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+            File.Delete(_licenceFile);
         }
     }
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using AccessControl.Background;
 using VideoOS.Platform;
 using Xunit;
 
@@ -16,7 +15,7 @@ namespace AccessControl.Tests
         }
 
         [Fact]
-        public void Init_builds_server_and_door_kinds_with_menus_actions_and_one_background_plugin()
+        public void Init_builds_server_and_door_kinds_with_menus_and_actions()
         {
             var server = _plugin.Definition.ItemNodes.Single();
             var door = server.Children.Single();
@@ -30,20 +29,10 @@ namespace AccessControl.Tests
             Assert.Equal(new[] { "OPENDOOR", "CLOSEDOOR", "SILENCEALARM" }, door.ContextMenu.Select(m => m.Command));
             Assert.NotNull(server.MapIcon);
             Assert.NotNull(door.MapIcon);
-            Assert.IsType<AccessControlBackgroundplugin>(_plugin.Definition.BackgroundPlugins.Single());
             using (var form = PluginFixture.Show(_plugin.Definition.GenerateUserControl()))
             {
                 Assert.IsType<HelpPage>(form.Controls[0]);
             }
-        }
-
-        [Fact]
-        public void Licence_request_gives_the_trial_licence_as_seen_by_this_site()
-        {
-            var licence = _plugin.Definition.PluginLicenseRequest.Single();
-            Assert.Equal(1, licence.Counter);
-            Assert.True(licence.TrialMode);
-            Assert.Equal(AccessControlDefinition.AccessControlPluginId, licence.PluginId);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
-using AccessControl.Classes;
+using PluginHost;
 using VideoOS.Platform;
 using Xunit;
 
@@ -38,7 +38,7 @@ namespace AccessControl.Tests
                 PluginFixture.Find<TextBox>(form, "passwordTextBox").Text = PluginFixture.Password;
                 PluginFixture.Find<Button>(form, "refreshButton").PerformClick();
                 Assert.Equal(new[] { "Front door - 1001", "Back door - 1002", "Store room - 1003" }, doors.Items.Cast<string>());
-                PluginFixture.Map(PluginFixture.Find<Control>(form, "eventMapping"), "Access permitted - token only (20)", "Record event");
+                PluginFixture.Map(PluginFixture.Find<Control>(form, "eventMapping"), "Access permitted - token only (20)", "Door forced recording");
                 Assert.True(manager.ValidateAndSaveUserControl());
             }
             try
@@ -47,10 +47,9 @@ namespace AccessControl.Tests
                 Assert.Equal("3", server.Properties["DOORS"]);
                 Assert.Equal("Back door", server.Properties["DOOR1"]);
                 Assert.Equal("1002", server.Properties["DOOR1SERIAL"]);
-                var mapping = (EventMapping)PluginFixture.Mapping(server.Properties["XML"]).EventMappingTable[20];
-                Assert.Equal(new[] { _plugin.RecordEvent.FQID }, mapping.MileEventList);
 
-                // The latest server's mapping is the one the background plugin now follows.
+                // The saved mapping, of the latest server, is the one the background plugin now
+                // follows.
                 _plugin.AddDoor("Back door", new Item[0]);
                 int triggers = _plugin.Triggers.Count;
                 _plugin.Net2.RaiseAccessEvent(1002, 20);
@@ -59,7 +58,7 @@ namespace AccessControl.Tests
             finally
             {
                 _plugin.DeleteDoors();
-                manager.DeleteItem(server);
+                HostForm.Delete(_plugin.ServerNode, server);
             }
             Assert.Equal(new[] { _plugin.Server }, manager.GetItems());
         }
