@@ -44,8 +44,7 @@ namespace AccessControl.Tests
 
             Open(viewItem, dialog =>
             {
-                var mapped = PluginFixture.Nodes(PluginFixture.Find<TreeView>(dialog, "eventTreeView").Nodes).Single(n => n.Text == "Door forced (92)");
-                Assert.Equal(new[] { "Door forced alarm", "Door forced recording" }, mapped.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "Door forced alarm", "Door forced recording" }, PluginFixture.Mapped(dialog, "Door forced (92)"));
                 PluginFixture.Map(dialog, "Door Closed (14)", "Door forced alarm");
 
                 PluginFixture.Find<Button>(dialog, "showAllButton").PerformClick();

@@ -59,10 +59,7 @@ namespace AccessControl.Tests
                     var devices = PluginFixture.Find<ListView>(form, "cameraListView");
                     Assert.Equal(new[] { "Back door camera", "Front door microphone" }, devices.Items.Cast<ListViewItem>().Select(i => i.Text));
                     PluginFixture.MapDevice(form, 0, dialog =>
-                    {
-                        var mapped = PluginFixture.Nodes(PluginFixture.Find<TreeView>(dialog, "eventTreeView").Nodes).Single(n => n.Text == "Door forced (92)");
-                        Assert.Equal(new[] { "Door forced alarm" }, mapped.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                    }, "cancelButton");
+                        Assert.Equal(new[] { "Door forced alarm" }, PluginFixture.Mapped(dialog, "Door forced (92)")), "cancelButton");
 
                     // The site's other cameras fill the door up to 15 devices; then neither
                     // picker opens.

@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using AccessControl.Admin;
+using PluginHost;
 using VideoOS.Platform;
 using VideoOS.Platform.License;
-using PluginHost;
 using VideoOS.Platform.Messaging;
 using Xunit;
 

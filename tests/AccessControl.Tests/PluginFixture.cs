@@ -206,6 +206,15 @@ namespace AccessControl.Tests
             Find<Button>(owner, "copyRightButton").PerformClick();
         }
 
+        /// <summary>
+        /// The video events that a mapping dialog's tree shows under the Net2 event.
+        /// </summary>
+        public static IEnumerable<string> Mapped(Form dialog, string net2Event)
+        {
+            TreeNode mapped = Nodes(Find<TreeView>(dialog, "eventTreeView").Nodes).Single(n => n.Text == net2Event);
+            return mapped.Nodes.Cast<TreeNode>().Select(n => n.Text);
+        }
+
         public static IEnumerable<T> All<T>(IEnumerable<T> items, Func<T, IEnumerable<T>> children)
         {
             foreach (T item in items)
