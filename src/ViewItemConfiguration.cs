@@ -22,10 +22,7 @@ namespace AccessControl
         public static readonly TraceSwitch myTraceSwitch =
                 new TraceSwitch("myTraceSwitch", "Paxton Plugin Admin Trace Switch");
 
-        /// <summary>
-        /// Static, so every instance shares the last value read, unlike the event map XML.
-        /// </summary>
-        private static string _sPaxtonToMilestoneXml = "";
+        private string _sPaxtonToMilestoneXml = "";
         private string _sEventMapXml = "";
         private Hashtable _eventMappings = new Hashtable();
 
@@ -35,15 +32,15 @@ namespace AccessControl
 
         /// <summary>
         /// Return the inner text of the Node as seen in an XML editor.
-        /// We have to replace the &lt; and &gt; strings
+        /// We have to replace the &lt;, &gt; and &amp; strings
         /// </summary>
         /// <param name="node">XML node for inner XML </param>
         /// <returns>The Inner XML as seen in an XML editor</returns>
         private static string InnerXml(XmlNode node)
         {
             // Stored XML comes back escaped inside its element; unescaping brings back markup that
-            // XmlDocument can parse.
-            return node.InnerXml.Replace(XmlLess, "<").Replace(XmlMore, ">");
+            // XmlDocument can parse. The ampersand goes last, so that "&amp;lt;" becomes "&lt;".
+            return node.InnerXml.Replace(XmlLess, "<").Replace(XmlMore, ">").Replace("&amp;", "&");
         }
 
         /// <summary>

@@ -224,7 +224,9 @@ namespace AccessControl.Admin
                 Item cam = (Item)cameraListBox.Items[i];
                 item.Properties[id] = cam.FQID.ToXmlNode().OuterXml;
 
-                ViewItemConfiguration viewItemConfiguration = _paxtonConfig[cam.FQID.ObjectId] as ViewItemConfiguration;
+                // A device without a configuration writes an empty one, so no XML{i} of a device
+                // that stood at this index before is left for it.
+                ViewItemConfiguration viewItemConfiguration = _paxtonConfig[cam.FQID.ObjectId] as ViewItemConfiguration ?? new ViewItemConfiguration();
                 if (viewItemConfiguration != null)
                 {
                     using (MemoryStream ms = new MemoryStream())

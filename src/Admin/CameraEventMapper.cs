@@ -92,8 +92,10 @@ namespace AccessControl.Admin
                     node.Tag = dsm;
 
 
+                    // A stored mapping without a list still gets its node, so the tree keeps the
+                    // list box's order.
                     if (dsm.MileEventList == null)
-                        continue;
+                        dsm.MileEventList = fqIds;
                     foreach (FQID id in dsm.MileEventList)
                     {
                         // Stored IDs that the video system no longer lists are skipped, so the
@@ -182,7 +184,9 @@ namespace AccessControl.Admin
             {
                 newNode.ImageIndex = newNode.SelectedImageIndex = 7;
 
-                newNode.Nodes.Add(AddEvent(childItem));
+                var childNode = AddEvent(childItem);
+                if (childNode != null)
+                    newNode.Nodes.Add(childNode);
             }
             return newNode;
         }

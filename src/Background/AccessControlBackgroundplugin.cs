@@ -102,11 +102,17 @@ namespace AccessControl.Background
                 // this no new events are enqueued before the queue is closed below.
                 OrderlyDisposeClient();
             }
-            if (_asyncWorker!=null)
+            Thread worker = _asyncWorker;
+            if (worker!=null)
             {
                 // Waits for whichever connection or monitoring thread is still running. Every
                 // worker clears _asyncWorker in its finally block.
-                _asyncWorker.Join();
+                worker.Join();
+            }
+            if (Net2Client != null)
+            {
+                // A client that the connection thread made while Close ran.
+                OrderlyDisposeClient();
             }
             if (_rQueue1 != null)
             {
@@ -417,14 +423,11 @@ namespace AccessControl.Background
         /// <summary>
         /// Registers every door serial for monitoring, with the flag set to false. Serials that are
         /// already known keep their current flag. A serial that is missing, zero or unparsable is
-        /// only logged. The background monitoring start runs only when no other worker thread is
-        /// recorded.
+        /// only logged. The background monitoring start runs only when a client exists and no other
+        /// worker thread is recorded; without a client, ConnectionWorker starts it once connected.
         /// </summary>
         private List<Item> LoadPaxtonConfig()
         {
-            if (Net2Client == null)
-                return null;
-            
             EnvironmentManager.Instance.Log(false, "LoadPaxtonConfig", "loading", null);
             var systemItems = GetItems(AccessControlDefinition.AccessControlDoorKind);
             foreach (Item item in systemItems)
@@ -448,7 +451,7 @@ namespace AccessControl.Background
                     EnvironmentManager.Instance.Log(true, "LoadPaxtonConfig", "Cannot find property " + doorSerial, null);
                 }
             }
-            if (_asyncWorker == null)
+            if (_asyncWorker == null && Net2Client != null)
             {
                 _asyncWorker = new Thread(StartAcuMonitoring) { Name = "ACUMonitorStart", IsBackground = true };
                 _asyncWorker.Start(MonitoringSet.Both);
@@ -457,10 +460,11 @@ namespace AccessControl.Background
         }
 
         /// <summary>
-        /// Reloads only the half of the configuration that changed, depending on whether the change
-        /// was to a server or a door. Nothing is applied until a server item and the system view
-        /// configuration both exist. After that, maps, configuration and doors are swapped under
-        /// their locks. A connection thread is started if there is no client yet.
+        /// Reloads the half of the configuration that changed, depending on whether the change was
+        /// to a server or a door, and a half not loaded since the start. Nothing is applied until a
+        /// server item and the system view configuration both exist. After that, maps,
+        /// configuration and doors are swapped under their locks. A connection thread is started
+        /// if there is no client yet.
         /// </summary>
         private object ConfigurationChangedReceiver(Message message, FQID dest, FQID sender)
         {
@@ -473,11 +477,11 @@ namespace AccessControl.Background
             if (kind != AccessControlDefinition.AccessControlServerKind && kind != AccessControlDefinition.AccessControlDoorKind) 
                 return null;
             
-            if (kind == AccessControlDefinition.AccessControlServerKind)
+            if (kind == AccessControlDefinition.AccessControlServerKind || _viewItem == null)
             {
                 _viewItem = LoadSystemConfiguration();
             }
-            else if (kind == AccessControlDefinition.AccessControlDoorKind)
+            if (kind == AccessControlDefinition.AccessControlDoorKind || _loadDoorConfiguration == null)
             {
                 _loadDoorConfiguration = LoadDoorConfiguration();
             }
@@ -708,8 +712,9 @@ namespace AccessControl.Background
             finally
             {
                 // Clearing the reference lets LoadPaxtonConfig start a new monitoring thread and
-                // stops Close from joining a finished thread.
-                _asyncWorker = null;
+                // stops Close from joining a finished thread. A worker started since keeps its own.
+                if (_asyncWorker == Thread.CurrentThread)
+                    _asyncWorker = null;
             }
         }
         private void LogMonitoringState(bool err, string mes)
@@ -742,10 +747,6 @@ namespace AccessControl.Background
             catch (Exception ex)
             {
                 EnvironmentManager.Instance.Log(true, "Paxton StopAcuMonitoring", ex.Message, null);
-            }
-            finally
-            {
-                _asyncWorker = null;
             }
         }
 
@@ -832,7 +833,8 @@ namespace AccessControl.Background
             }
             finally
             {
-                _asyncWorker = null;
+                if (_asyncWorker == Thread.CurrentThread)
+                    _asyncWorker = null;
             }
         }
 
@@ -887,7 +889,7 @@ namespace AccessControl.Background
         /// Raises one analytics event for each door that matches the serial, referencing all of
         /// that door's related devices. An event type with no Net2 mapping logs an error and
         /// returns, ending the loop for any further matching doors. Events whose Show flag is false
-        /// are logged, yet they are still raised.
+        /// are logged and not raised.
         /// </summary>
         private void PostAlarm(int serial, short eventType)
         {
@@ -908,6 +910,7 @@ namespace AccessControl.Background
                         if (!eventObject.Show)
                         {
                             EnvironmentManager.Instance.Log(false, "PaxtonAccessEvent", "event " + eventObject.Id + " ignored", null);
+                            continue;
                         }
                         var message = "Net2 " + eventObject.Name;
                         var eventHeader = new EventHeader { ID = Guid.NewGuid(), Class = "PaxtonDevice", Timestamp = DateTime.Now, Message = message, Name = item.Name, Priority = 1, Source = source };

@@ -125,8 +125,9 @@ namespace AccessControl.Panels
                                 node.Nodes.Add(evNode);
                             }
                         }
-                        eventTreeView.Nodes.Add(node);
                     }
+                    // Added with or without a list, so the tree keeps the list box's order.
+                    eventTreeView.Nodes.Add(node);
                 }
             }
             // The sort keeps tree order aligned with the sorted list box.

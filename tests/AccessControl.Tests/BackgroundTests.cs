@@ -52,6 +52,26 @@ namespace AccessControl.Tests
             _plugin.Log.WaitFor(log, "attempt to authenticate");
         }
 
+        /// <summary>
+        /// Raises the access event until the plugin, which monitors the ACU a moment after it
+        /// connects, raises an alarm.
+        /// </summary>
+        private void Follows(int serial)
+        {
+            int events = _plugin.Events.Count;
+            Wait.Until(() =>
+            {
+                _plugin.Net2.RaiseAccessEvent(serial, 20);
+                return _plugin.Events.Count > events;
+            });
+        }
+
+        private void Restart()
+        {
+            _plugin.Background = new AccessControlBackgroundplugin();
+            _plugin.Background.Init();
+        }
+
         [Fact]
         public void Connection_follows_the_net2_server_and_reauthenticates()
         {
@@ -93,7 +113,7 @@ namespace AccessControl.Tests
         }
 
         [Fact]
-        public void Close_ends_even_while_retrying_and_commands_then_need_a_client()
+        public void Close_waits_even_while_retrying_and_a_restarted_plugin_follows_the_saved_doors()
         {
             Item server = _plugin.Server;
             try
@@ -101,17 +121,28 @@ namespace AccessControl.Tests
                 Item door = _plugin.AddDoor("Front door", new Item[0]);
                 AccessEvent(1001, 20);
                 ReauthenticateWith(server, "wrong");
+                var worker = PluginFixture.Field<Thread>(_plugin.Background, "_asyncWorker");
 
                 var closing = new Thread(_plugin.Background.Close);
                 closing.Start();
                 Assert.True(closing.Join(TimeSpan.FromSeconds(10)));
+                Assert.False(worker.IsAlive);
                 Assert.Null(AccessControlBackgroundplugin.Net2Client);
 
-                _plugin.Background = new AccessControlBackgroundplugin();
-                _plugin.Background.Init();
+                Restart();
                 int log = _plugin.Log.Length;
                 HostForm.SendCommand(door, "OPENDOOR");
                 Assert.Contains("TriggerReceiver no Net2Client", _plugin.Log.Since(log));
+
+                // Hearing first of the server alone, or of a door alone, the restarted plugin
+                // connects and follows the doors saved before.
+                server.Properties["PASSWORD"] = PluginFixture.Password;
+                Configuration.Instance.SaveItemConfiguration(AccessControlDefinition.AccessControlPluginId, server);
+                Follows(1001);
+                _plugin.Background.Close();
+                Restart();
+                Configuration.Instance.SaveItemConfiguration(AccessControlDefinition.AccessControlPluginId, door);
+                Follows(1001);
             }
             finally
             {
@@ -174,9 +205,12 @@ namespace AccessControl.Tests
                 Wait.Until(() => _plugin.Events.Count > events);
                 Assert.Equal("Net2 Door Closed (14)", ((AnalyticsEvent)_plugin.Since(_plugin.Events, events).Single().Data).EventHeader.Message);
 
+                // A Net2 event that is not shown raises nothing.
                 int log = _plugin.Log.Length;
+                _plugin.Net2.RaiseAccessEvent(1003, 1);
                 _plugin.Net2.RaiseAccessEvent(1003, 999);
                 _plugin.Log.WaitFor(log, "Net2 event 999 not found");
+                Assert.Equal(events + 1, _plugin.Events.Count);
 
                 // A door without devices gets the system-wide events posted without a sender.
                 int triggers = _plugin.Triggers.Count;

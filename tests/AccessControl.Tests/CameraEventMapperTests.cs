@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -58,6 +59,26 @@ namespace AccessControl.Tests
             Assert.Empty(Application.OpenForms.OfType<EventMapTree>());
 
             Open(viewItem, dialog => Assert.Equal(new Rectangle(40, 50, 700, 400), dialog.Bounds), "cancelButton");
+        }
+
+        [Fact]
+        public void A_stored_mapping_without_an_event_list_keeps_both_editors_in_step()
+        {
+            // "Access denied - ANPR (31)" is listed first, so every Net2 event after it would
+            // address the wrong mapping.
+            var viewItem = new ViewItemConfiguration { EventMappingTable = new Hashtable { { 31, new EventMapping(31, "Access denied - ANPR", null) } } };
+            Open(viewItem, dialog => PluginFixture.Map(dialog, "Door forced (92)", "Door forced alarm"), "OKButton");
+            Assert.Equal(new[] { _plugin.AlarmEvent.FQID }, ((EventMapping)viewItem.EventMappingTable[92]).MileEventList);
+
+            viewItem.EventMappingTable = new Hashtable { { 31, new EventMapping(31, "Access denied - ANPR", null) } };
+            var panel = new Panels.EventMapping();
+            using (PluginFixture.Show(panel))
+            {
+                panel.Fill(viewItem);
+                PluginFixture.Map(panel, "Door forced (92)", "Door forced recording");
+                panel.Save();
+            }
+            Assert.Equal(new[] { _plugin.RecordEvent.FQID }, ((EventMapping)viewItem.EventMappingTable[92]).MileEventList);
         }
     }
 }

@@ -83,6 +83,33 @@ namespace AccessControl.Tests
         }
 
         [Fact]
+        public void A_device_put_in_place_of_a_removed_one_gets_none_of_its_mapping()
+        {
+            var manager = _plugin.DoorNode.ItemManager;
+            try
+            {
+                Item door = _plugin.AddDoor("Front door", new[] { _plugin.FrontCamera }, "Door forced (92)", "Door forced recording");
+                using (var form = PluginFixture.Show(manager.GenerateDetailUserControl()))
+                {
+                    manager.FillUserControl(door);
+                    PluginFixture.Find<ListView>(form, "cameraListView").Items[0].Selected = true;
+                    Modal.AnswerMessage(DialogResult.Yes);
+                    PluginFixture.Field<ToolStripMenuItem>(form.Controls[0], "deleteToolStripMenuItem").PerformClick();
+                    PluginFixture.Pick(form, _plugin.BackCamera);
+                    Assert.True(manager.ValidateAndSaveUserControl());
+
+                    manager.FillUserControl(manager.GetItem(door.FQID));
+                    PluginFixture.MapDevice(form, 0, dialog =>
+                        Assert.Empty(PluginFixture.Mapped(dialog, "Door forced (92)")), "cancelButton");
+                }
+            }
+            finally
+            {
+                _plugin.DeleteDoors();
+            }
+        }
+
+        [Fact]
         public void No_door_is_made_when_every_acu_has_one()
         {
             var manager = _plugin.DoorNode.ItemManager;
