@@ -94,9 +94,7 @@ namespace AccessControl.Admin
 
                     // A stored mapping without a list still gets its node, so the tree keeps the
                     // list box's order.
-                    if (dsm.MileEventList == null)
-                        dsm.MileEventList = fqIds;
-                    foreach (FQID id in dsm.MileEventList)
+                    foreach (FQID id in dsm.MileEventList ?? fqIds)
                     {
                         // Stored IDs that the video system no longer lists are skipped, so the
                         // next save drops them.
