@@ -285,6 +285,7 @@ namespace AccessControl.Admin
 
                 return AcuDetails(statusCode);
             }
+            stat.DoorsDataSource.Dispose();
             return null;
         }
 

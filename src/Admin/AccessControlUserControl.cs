@@ -297,6 +297,7 @@ namespace AccessControl.Admin
                     }
                 }
             }
+            itemPicker.Dispose();
         }
 
         private void OnMicrophoneSelect(object sender, EventArgs e)
@@ -332,6 +333,7 @@ namespace AccessControl.Admin
                     }
                 }
             }
+            itemPicker.Dispose();
         }
 
         private void AccessControlUserControl_Load(object sender, EventArgs e)
@@ -427,6 +429,7 @@ namespace AccessControl.Admin
 
                 CameraEventMapper mapForm = new CameraEventMapper(DisplayName, item.Name, viewItemConfiguration);
                 DialogResult w = mapForm.ShowDialog();
+                mapForm.Dispose();
                 // Only the first selected device is handled, and a change is reported only when
                 // the dialog returns OK.
                 if (w != DialogResult.OK)

@@ -659,9 +659,10 @@ namespace AccessControl.Background
                     for (int retries = 0; retries < 5; ++retries)
                     {
                         // This makes up to 5 passes with 5 s between them, about 20 s of waiting
-                        // at most. Results are written back to _monitoredAcu only after the loop.
-                        // So each pass asks again for every ACU still false, and only the last
-                        // pass's successes are recorded.
+                        // at most. Each pass first records the previous pass's successes in
+                        // _monitoredAcu, so it asks only for the ACUs still false; the last
+                        // pass's successes are recorded after the loop.
+                        started.Where(started_ => started_.Value).Select(started_ => _monitoredAcu[started_.Key] = true).ToArray();
                         started = _monitoredAcu.Where(acu => !acu.Value).Select(acu => new { Res = Net2Client.MonitorAcu(acu.Key), sNo = acu.Key }).ToDictionary(op => op.sNo, op => op.Res);
 
                         if (!started.Any(acu => !acu.Value))
@@ -671,10 +672,9 @@ namespace AccessControl.Background
                         System.Threading.Thread.Sleep(5000);
                     }
 
-                    if (started == null)
+                    if (started.Any(acu => !acu.Value))
                         LogMonitoringState(true, "Unable to start access monitoring.");
-                    else
-                        started.Where(started_ => started_.Value).Select(started_ => _monitoredAcu[started_.Key] = true).ToArray();
+                    started.Where(started_ => started_.Value).Select(started_ => _monitoredAcu[started_.Key] = true).ToArray();
                 }
 
                 if (monSet == MonitoringSet.Status || monSet == MonitoringSet.Both)
@@ -686,6 +686,7 @@ namespace AccessControl.Background
                     {
                         for (int retries = 0; retries < 5; ++retries)
                         {
+                            started.Where(started_ => started_.Value).Select(started_ => _monitoredStatus[started_.Key] = true).ToArray();
                             started = _monitoredStatus.Where(acu => !acu.Value).Select(acu => new { Res = Net2Client.MonitorAcuStatus(acu.Key), sNo = acu.Key }).ToDictionary(op => op.sNo, op => op.Res);
                             if (!started.Any(acu => !acu.Value))
                                 break;
