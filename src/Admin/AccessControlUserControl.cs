@@ -224,9 +224,7 @@ namespace AccessControl.Admin
                 Item cam = (Item)cameraListBox.Items[i];
                 item.Properties[id] = cam.FQID.ToXmlNode().OuterXml;
 
-                // A device without a configuration writes an empty one, so no XML{i} of a device
-                // that stood at this index before is left for it.
-                ViewItemConfiguration viewItemConfiguration = _paxtonConfig[cam.FQID.ObjectId] as ViewItemConfiguration ?? new ViewItemConfiguration();
+                ViewItemConfiguration viewItemConfiguration = _paxtonConfig[cam.FQID.ObjectId] as ViewItemConfiguration;
                 if (viewItemConfiguration != null)
                 {
                     using (MemoryStream ms = new MemoryStream())
@@ -241,6 +239,12 @@ namespace AccessControl.Admin
                         item.Properties[xmlName] = Compress.Deflate(ms);
                         ms.Close();
                     }
+                }
+                else
+                {
+                    // A device without a configuration keeps no XML{i} of a device that stood at
+                    // this index before.
+                    item.Properties.Remove(String.Format("XML{0}", i));
                 }
             }
         }

@@ -659,11 +659,10 @@ namespace AccessControl.Background
                     for (int retries = 0; retries < 5; ++retries)
                     {
                         // This makes up to 5 passes with 5 s between them, about 20 s of waiting
-                        // at most. Each pass first records the previous pass's successes in
-                        // _monitoredAcu, so it asks only for the ACUs still false; the last
-                        // pass's successes are recorded after the loop.
-                        started.Where(started_ => started_.Value).Select(started_ => _monitoredAcu[started_.Key] = true).ToArray();
+                        // at most. Each pass's successes are recorded in _monitoredAcu at once, so
+                        // the next pass asks only for the ACUs still false.
                         started = _monitoredAcu.Where(acu => !acu.Value).Select(acu => new { Res = Net2Client.MonitorAcu(acu.Key), sNo = acu.Key }).ToDictionary(op => op.sNo, op => op.Res);
+                        started.Where(started_ => started_.Value).Select(started_ => _monitoredAcu[started_.Key] = true).ToArray();
 
                         if (!started.Any(acu => !acu.Value))
                             break;
@@ -674,7 +673,6 @@ namespace AccessControl.Background
 
                     if (started.Any(acu => !acu.Value))
                         LogMonitoringState(true, "Unable to start access monitoring.");
-                    started.Where(started_ => started_.Value).Select(started_ => _monitoredAcu[started_.Key] = true).ToArray();
                 }
 
                 if (monSet == MonitoringSet.Status || monSet == MonitoringSet.Both)
