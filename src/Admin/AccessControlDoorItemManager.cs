@@ -384,7 +384,7 @@ namespace AccessControl.Admin
         public override Collection<string> GetKnownEventTypes()
         {
             // The prefix is passed to the alarm lookup to build the event type names.
-            return AccessControl.Panels.EventMapping.GetNet2Alarms("Net2 ");
+            return AccessControl.Panels.EventMapping.GetNet2Alarms(AccessControlDefinition.Net2EventPrefix);
         }
     }
 }

@@ -140,12 +140,12 @@ namespace AccessControl.Admin
             int cameraCount = 0;
             // The stored layout is CameraCount, then RelatedFQID{i} and an optional compressed
             // XML{i} for i = 0..CameraCount-1.
-            if (item.Properties.ContainsKey("CameraCount"))
-                int.TryParse(item.Properties["CameraCount"], out cameraCount);
+            if (item.Properties.ContainsKey(AccessControlDefinition.CameraCount))
+                int.TryParse(item.Properties[AccessControlDefinition.CameraCount], out cameraCount);
             _paxtonConfig = new Hashtable();
             for (int i = 0; i < cameraCount; i++)
             {
-                string id = String.Format("RelatedFQID{0}", i);
+                string id = String.Format(AccessControlDefinition.RelatedFQIDi, i);
                 // Reading stops at the first gap, so entries after a missing index are not read.
                 if (!item.Properties.ContainsKey(id))
                     break;
@@ -156,12 +156,12 @@ namespace AccessControl.Admin
                 // With no resolver, parsing the stored XML fetches no external DTDs or entities.
                 xmldoc.XmlResolver = null;
 
-                string xmlName = String.Format("XML{0}", i);
+                string xmlName = String.Format(AccessControlDefinition.XMLi, i);
                 if (item.Properties.ContainsKey(xmlName))
                 {
                     string xmlString = Compress.InflateXml(item.Properties[xmlName]);
                     // Escaped angle brackets are turned back into markup before parsing.
-                    xmldoc.InnerXml = xmlString.Replace("&lt;", "<").Replace("&gt;", ">");
+                    xmldoc.InnerXml = xmlString.Replace(ViewItemConfiguration.XmlLess, "<").Replace(ViewItemConfiguration.XmlMore, ">");
                 }
                 // Without XML{i}, the configuration is built from an empty document.
                 ViewItemConfiguration viewItemConfiguration = new ViewItemConfiguration(xmldoc);
@@ -215,12 +215,12 @@ namespace AccessControl.Admin
         {
             item.Name = DisplayName;
             item.Properties[AccessControlDefinition.DOOR + AccessControlDefinition.SERIAL] = (Serial).ToString(); 
-            item.Properties["CameraCount"] = cameraListBox.Items.Count.ToString();
+            item.Properties[AccessControlDefinition.CameraCount] = cameraListBox.Items.Count.ToString();
             // Indices are rewritten from 0, so the saved entries are contiguous regardless of how
             // they were read.
             for (int i = 0; i < cameraListBox.Items.Count; i++)
             {
-                string id = String.Format("RelatedFQID{0}", i);
+                string id = String.Format(AccessControlDefinition.RelatedFQIDi, i);
                 Item cam = (Item)cameraListBox.Items[i];
                 item.Properties[id] = cam.FQID.ToXmlNode().OuterXml;
 
@@ -235,7 +235,7 @@ namespace AccessControl.Admin
                         // Deflate read it from the start.
                         writer.Flush();
                         ms.Position = 0;
-                        string xmlName = String.Format("XML{0}", i);
+                        string xmlName = String.Format(AccessControlDefinition.XMLi, i);
                         item.Properties[xmlName] = Compress.Deflate(ms);
                         ms.Close();
                     }
@@ -244,7 +244,7 @@ namespace AccessControl.Admin
                 {
                     // A device without a configuration keeps no XML{i} of a device that stood at
                     // this index before.
-                    item.Properties.Remove(String.Format("XML{0}", i));
+                    item.Properties.Remove(String.Format(AccessControlDefinition.XMLi, i));
                 }
             }
         }

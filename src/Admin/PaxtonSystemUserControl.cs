@@ -87,7 +87,7 @@ namespace AccessControl.Admin
             var configData = new XmlDocument { XmlResolver = null };
             if (item.Properties.TryGetValue(AccessControlDefinition.XMLUnadorned, out value))
             {
-                configData.InnerXml = Compress.InflateXml(value).Replace("&lt;", "<").Replace("&gt;", ">");
+                configData.InnerXml = Compress.InflateXml(value).Replace(ViewItemConfiguration.XmlLess, "<").Replace(ViewItemConfiguration.XmlMore, ">");
             }
             _viewItem = new ViewItemConfiguration(configData);
             eventMapping.Fill(_viewItem);

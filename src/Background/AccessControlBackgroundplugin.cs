@@ -193,19 +193,19 @@ namespace AccessControl.Background
 
                     switch (cmd)
                     {
-                        case "INITIATELOCKDOWN":
+                        case AccessControlDefinition.InitiateLockdown:
                             if (Net2Client.InitiateLockdown())
                                 EnvironmentManager.Instance.Log(false, "PaxtonIntegration", "TriggerReceiver Initiate lockdown", null);
                             else
                                 EnvironmentManager.Instance.Log(true, "PaxtonIntegration", "TriggerReceiver Initiate lockdown" + Net2Client.LastErrorMessage, null);
                             break;
-                        case "ENDLOCKDOWN":
+                        case AccessControlDefinition.EndLockdown:
                             if (Net2Client.EndLockdown())
                                 EnvironmentManager.Instance.Log(false, "PaxtonIntegration", "TriggerReceiver End lockdown", null);
                             else
                                 EnvironmentManager.Instance.Log(true, "PaxtonIntegration", "TriggerReceiver End lockdown" + Net2Client.LastErrorMessage, null);
                             break;
-                        case "SILENCEALARMS":
+                        case AccessControlDefinition.SilenceAlarms:
                             string val;
                             int doorsCount;
                             // The server item stores how many doors it lists under DOOR + "S", and
@@ -263,7 +263,7 @@ namespace AccessControl.Background
                     }
                     switch (cmd)
                     {
-                        case "OPENDOOR":
+                        case AccessControlDefinition.OpenDoor:
                             if (Net2Client.OpenDoor(serial))
                                 EnvironmentManager.Instance.Log(false, "PaxtonIntegration", "TriggerReceiver Open door " + serial, null);
                             else
@@ -272,7 +272,7 @@ namespace AccessControl.Background
                                 EnvironmentManager.Instance.Log(true, "PaxtonIntegration", err, null);
                             }
                             break;
-                        case "CLOSEDOOR":
+                        case AccessControlDefinition.CloseDoor:
                             if (Net2Client.CloseDoor(serial))
                                 EnvironmentManager.Instance.Log(false, "PaxtonIntegration", "TriggerReceiver Close door " + serial, null);
                             else
@@ -281,7 +281,7 @@ namespace AccessControl.Background
                                 EnvironmentManager.Instance.Log(true, "PaxtonIntegration", err, null);
                             }
                             break;
-                        case "SILENCEALARM":
+                        case AccessControlDefinition.SilenceAlarm:
                             if (Net2Client.SilenceAlarm(new[] { serial }))
                             {
                                 EnvironmentManager.Instance.Log(false, "PaxtonIntegration", "TriggerReceiver Silence alarm on " + serial, null);
@@ -365,11 +365,11 @@ namespace AccessControl.Background
 
             if (_paxtonConfigItem != null)
             {
-                var viewItemConfigurationString = Compress.InflateXml(_paxtonConfigItem.Properties["XML"]);
+                var viewItemConfigurationString = Compress.InflateXml(_paxtonConfigItem.Properties[AccessControlDefinition.XMLUnadorned]);
                 var configData = new XmlDocument();
                 // The inflated XML may still hold escaped angle brackets, which are turned back
                 // into markup before parsing.
-                configData.InnerXml = viewItemConfigurationString.Replace("&lt;", "<").Replace("&gt;", ">");
+                configData.InnerXml = viewItemConfigurationString.Replace(ViewItemConfiguration.XmlLess, "<").Replace(ViewItemConfiguration.XmlMore, ">");
                 return new ViewItemConfiguration(configData);
             }
 
@@ -396,20 +396,20 @@ namespace AccessControl.Background
                     var serial = item.Properties[doorSerial];
 
                     var cameraCount = 0;
-                    if (item.Properties.ContainsKey("CameraCount"))
+                    if (item.Properties.ContainsKey(AccessControlDefinition.CameraCount))
                     {
-                        int.TryParse(item.Properties["CameraCount"], out cameraCount);
+                        int.TryParse(item.Properties[AccessControlDefinition.CameraCount], out cameraCount);
                     }
                     var hashtable = new Hashtable();
                     for (var i = 0; i < cameraCount; i++)
                     {
-                        var xmlKey = "XML" + i;
-                        var fqidKey = "RelatedFQID" + i;
+                        var xmlKey = string.Format(AccessControlDefinition.XMLi, i);
+                        var fqidKey = string.Format(AccessControlDefinition.RelatedFQIDi, i);
                         if (item.Properties.ContainsKey(fqidKey) && item.Properties.ContainsKey(xmlKey))
                         {
                             var viewItemConfigurationString = Compress.InflateXml(item.Properties[xmlKey]);
                             var configData = new XmlDocument();
-                            configData.InnerXml = viewItemConfigurationString.Replace("&lt;", "<").Replace("&gt;", ">");
+                            configData.InnerXml = viewItemConfigurationString.Replace(ViewItemConfiguration.XmlLess, "<").Replace(ViewItemConfiguration.XmlMore, ">");
                             // ReSharper disable once AssignNullToNotNullAttribute
                             hashtable[item.Properties[fqidKey]] = configData;
                         }
@@ -786,10 +786,10 @@ namespace AccessControl.Background
                         {
                             // If the server item has no server address, the local machine is used.
                             // The port is fixed at 8025.
-                            serveraddress = "LocalHost";
+                            serveraddress = AccessControlDefinition.ServerDefault;
                         }
 
-                        Net2Client = new OemClient(serveraddress, 8025);
+                        Net2Client = new OemClient(serveraddress, AccessControlDefinition.RemotePort);
                         Net2Client.Net2ServerDisconnected += Net2ClientOnNet2ServerDisconnected;
                         Net2Client.Net2ServerReconnected += Net2ClientOnNet2ServerReconnected;
                         Net2Client.Net2AccessEvent += Net2ClientNet2AccessEvent;
@@ -802,7 +802,7 @@ namespace AccessControl.Background
 
                     // The password comes from the server item, or is empty if it is not set. A
                     // non-null result with at least one entry counts as authenticated.
-                    var myclient = Net2Client.AuthenticateUser(-2, password);
+                    var myclient = Net2Client.AuthenticateUser(AccessControlDefinition.UserDefaultId, password);
                     if (myclient != null)
                     {
                         bool authenticated = myclient.Count > 0;
@@ -911,7 +911,7 @@ namespace AccessControl.Background
                             EnvironmentManager.Instance.Log(false, "PaxtonAccessEvent", "event " + eventObject.Id + " ignored", null);
                             continue;
                         }
-                        var message = "Net2 " + eventObject.Name;
+                        var message = AccessControlDefinition.Net2EventPrefix + eventObject.Name;
                         var eventHeader = new EventHeader { ID = Guid.NewGuid(), Class = "PaxtonDevice", Timestamp = DateTime.Now, Message = message, Name = item.Name, Priority = 1, Source = source };
                         var evtSnapshots = new SnapshotList();
                         var ae = new AnalyticsEvent { ReferenceList = Cameras(item), EventHeader = eventHeader, SnapshotList = evtSnapshots };
@@ -939,14 +939,13 @@ namespace AccessControl.Background
             var refList = new ReferenceList();
 
             var cameraCount = 0;
-            if (item.Properties.ContainsKey("CameraCount"))
+            if (item.Properties.ContainsKey(AccessControlDefinition.CameraCount))
             {
-                int.TryParse(item.Properties["CameraCount"], out cameraCount);
+                int.TryParse(item.Properties[AccessControlDefinition.CameraCount], out cameraCount);
             }
             for (var i = 0; i < cameraCount; i++)
             {
-                const string fqidKey = "RelatedFQID{0}";
-                var key = string.Format(fqidKey, i);
+                var key = string.Format(AccessControlDefinition.RelatedFQIDi, i);
                 if (!item.Properties.ContainsKey(key))
                     break;
                 var fgFqid = new FQID(item.Properties[key]);
