@@ -67,7 +67,7 @@ namespace AccessControl
 
         internal static Guid AccessControlServerKind = new Guid("D9772FB4-C6DB-4ACC-A02E-D81EBD2D2E57");
         internal static Guid AccessControlDoorKind = new Guid("C8CB0D8C-3659-4D3C-A2F2-7BEA29843B7E");
-        private UserControl _treeNodeInofUserControl;
+        private UserControl _treeNodeInfoUserControl;
         private static Collection<MapAlarmContextMenu> _Net2DoorMenu;
         private static Collection<MapAlarmContextMenu> _Net2ServerMenu;
         private List<ItemNode> _itemNodes;
@@ -107,14 +107,14 @@ namespace AccessControl
 
             // Manage and read rights, appended to both the server list and the door list so each
             // kind keeps them.
-            List<SecurityAction> securityActions = new List<SecurityAction>
+            List<SecurityAction> sharedSecurityActions = new List<SecurityAction>
                 {
                    
                     new SecurityAction(GenericWrite, "Manage"),
                     new SecurityAction(GenericRead, "Read")
                     
                 };
-            List<SecurityAction> securityActions1 = new List<SecurityAction>
+            List<SecurityAction> serverSecurityActions = new List<SecurityAction>
                 {
                     new SecurityAction(SilenceAlarms, "Silence alarms"),
                     new SecurityAction(InitiateLockdown, "Initiate lockdown"),
@@ -123,16 +123,16 @@ namespace AccessControl
                 };
             // Server rights come first, then the shared pair; this order is the order shown in the
             // permission list.
-            securityActions1.AddRange(securityActions);
+            serverSecurityActions.AddRange(sharedSecurityActions);
 
-            List<SecurityAction> securityActions2 = new List<SecurityAction>
+            List<SecurityAction> doorSecurityActions = new List<SecurityAction>
                 {
                     new SecurityAction(OpenDoor, "Open door"),
                     new SecurityAction(CloseDoor, "Close door"),
                     new SecurityAction(SilenceAlarm, "Silence alarm")
                     
                 };
-            securityActions2.AddRange(securityActions);
+            doorSecurityActions.AddRange(sharedSecurityActions);
 
             // server menu items
             Icon emptyIcon = null;
@@ -182,13 +182,13 @@ namespace AccessControl
                                                                         // or rights.
                                                                         MapIcon = Resources.MapDoor,
                                                                         ContextMenu =  _Net2DoorMenu,
-                                                                        SecurityActions = securityActions2
+                                                                        SecurityActions = doorSecurityActions
                                                                    }
                                               })
                                            {
                                                MapIcon = Resources.AccessController,
                                                ContextMenu =  _Net2ServerMenu,
-                                               SecurityActions = securityActions1
+                                               SecurityActions = serverSecurityActions
                                            };
 
                     _itemNodes.Add(node);
@@ -247,8 +247,8 @@ namespace AccessControl
         /// </summary>
         public override UserControl GenerateUserControl()
         {
-            _treeNodeInofUserControl = new HelpPage();
-            return _treeNodeInofUserControl;
+            _treeNodeInfoUserControl = new HelpPage();
+            return _treeNodeInfoUserControl;
         }
 
         public override Collection<LicenseInformation> PluginLicenseRequest

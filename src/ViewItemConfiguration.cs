@@ -198,21 +198,21 @@ namespace AccessControl
                     var mileEventList = new System.Collections.Generic.List<FQID>();
 
                     // Only need the EventId field 
-                    XmlNode node1 = node.SelectSingleNode("ID/EventId");
-                    if (node1 == null)
+                    XmlNode eventIdNode = node.SelectSingleNode("ID/EventId");
+                    if (eventIdNode == null)
                     {
                         continue;
                     }
 
                     // Text that does not parse gives id 0, and the entry is still added.
-                    int.TryParse(node1.InnerText, out int id);
+                    int.TryParse(eventIdNode.InnerText, out int id);
 
-                    XmlNodeList nodeList1 = node.SelectNodes(AccessControlDefinition.MileEventFqid);
-                    if (nodeList1 != null)
+                    XmlNodeList fqidNodes = node.SelectNodes(AccessControlDefinition.MileEventFqid);
+                    if (fqidNodes != null)
                     {
-                        foreach (XmlNode node2 in nodeList1)
+                        foreach (XmlNode fqidNode in fqidNodes)
                         {
-                            var fqid = new FQID(node2.InnerXml);
+                            var fqid = new FQID(fqidNode.InnerXml);
                             mileEventList.Add(fqid);
                         }
                     }

@@ -70,7 +70,7 @@ namespace AccessControl.Admin
             if (_systemItem != null)
             {
                 List<Item> doors = _systemItem.GetChildren();
-                var occupiedDoorNames = new List<string>();
+                var occupiedDoorSerials = new List<string>();
                 foreach (Item doorItem in doors)
                 {
                     if (doorItem is MapAlarmContextMenuItem)
@@ -78,7 +78,7 @@ namespace AccessControl.Admin
 
                     if (doorItem.Properties.ContainsKey(serialKey))
                     {
-                        occupiedDoorNames.Add(doorItem.Properties[serialKey]);
+                        occupiedDoorSerials.Add(doorItem.Properties[serialKey]);
                     }
                 }
 
@@ -104,7 +104,7 @@ namespace AccessControl.Admin
                             // A door already used by another item is hidden, except the one
                             // matching the current item's serial, so editing an item still lists
                             // its own door. Serial stays "0" when there is no current item.
-                            if (lookup == serial || !occupiedDoorNames.Contains(lookup))
+                            if (lookup == serial || !occupiedDoorSerials.Contains(lookup))
                             {
                                 _doorNames.Add(_systemItem.Properties[nameKey]);
                                 _doorSerials.Add(lookup);

@@ -14,7 +14,7 @@ namespace AccessControl.Admin
     {
         // ReSharper disable once InconsistentNaming
 
-        private static Point _myPoint = new Point(0, 0);
+        private static Point _lastMouseLocation = new Point(0, 0);
 
         private const string Geometry = "CameraEventMapperWindowGeometry";
 
@@ -85,16 +85,16 @@ namespace AccessControl.Admin
                     net2ListBox.Items.Add(et);
                     // ReSharper disable once UseObjectOrCollectionInitializer
                     TreeNode node = new TreeNode(et.Name, 0, 0);
-                    Classes.EventMapping dsm = new Classes.EventMapping(et.Id, et.Name, fqIds);
+                    Classes.EventMapping mapping = new Classes.EventMapping(et.Id, et.Name, fqIds);
                     // A stored mapping with this ID takes the place of the new empty one.
-                    if (_viewItem.EventMappingTable[dsm.ID] is Classes.EventMapping em)
-                        dsm = em;
-                    node.Tag = dsm;
+                    if (_viewItem.EventMappingTable[mapping.ID] is Classes.EventMapping storedMapping)
+                        mapping = storedMapping;
+                    node.Tag = mapping;
 
 
                     // A stored mapping without a list still gets its node, so the tree keeps the
                     // list box's order.
-                    foreach (FQID id in dsm.MileEventList ?? fqIds)
+                    foreach (FQID id in mapping.MileEventList ?? fqIds)
                     {
                         // Stored IDs that the video system no longer lists are skipped, so the
                         // next save drops them.
@@ -380,7 +380,7 @@ namespace AccessControl.Admin
         /// <returns></returns>
         private bool EventTreeAccessible()
         {
-            return (_tree != null) && !_tree.MyClosed;
+            return (_tree != null) && !_tree.IsClosed;
         }
 
         private void showAllButton_Click(object sender, EventArgs e)
@@ -437,9 +437,9 @@ namespace AccessControl.Admin
         {
             // The tooltip is reset only when the pointer moves. The field is static, so all
             // instances share it.
-            if (_myPoint == e.Location) return;
-            _myPoint = e.Location;
-            var i = net2ListBox.IndexFromPoint(_myPoint);
+            if (_lastMouseLocation == e.Location) return;
+            _lastMouseLocation = e.Location;
+            var i = net2ListBox.IndexFromPoint(_lastMouseLocation);
             // IndexFromPoint returns a negative index when the pointer is not over an item.
             if (i >= 0)
             {

@@ -30,9 +30,9 @@ namespace AccessControl.Background
         private readonly string _doorSerial = AccessControlDefinition.DOOR + AccessControlDefinition.SERIAL;
         /// <summary>
         /// Both Net2 event handlers only enqueue here. All event processing happens in
-        /// RQueue1OnDequeueHandler, which Init attaches.
+        /// EventQueueOnDequeueHandler, which Init attaches.
         /// </summary>
-        private readonly ReactiveQueue<EventStruct> _rQueue1 = new ReactiveQueue<EventStruct>();
+        private readonly ReactiveQueue<EventStruct> _eventQueue = new ReactiveQueue<EventStruct>();
         private readonly object _mapLockObj = new object();
         private ViewItemConfiguration _viewItem;
         private Item _paxtonConfigItem;
@@ -114,9 +114,9 @@ namespace AccessControl.Background
                 // A client that the connection thread made while Close ran.
                 OrderlyDisposeClient();
             }
-            if (_rQueue1 != null)
+            if (_eventQueue != null)
             {
-                _rQueue1.Close();
+                _eventQueue.Close();
             }
         }
 
@@ -133,7 +133,7 @@ namespace AccessControl.Background
             msgRef = EnvironmentManager.Instance.RegisterReceiver(TriggerReceiver, new MessageIdFilter(MessageId.Control.TriggerCommand));
             configRef = EnvironmentManager.Instance.RegisterReceiver(ConfigurationChangedReceiver, new MessageIdFilter("Server.ConfigurationChangedIndication"));
             EnvironmentManager.Instance.EnableConfigurationChangedService = true;
-            _rQueue1.DequeueHandler += RQueue1OnDequeueHandler;
+            _eventQueue.DequeueHandler += EventQueueOnDequeueHandler;
         }
 
         public override string Name { get { return "Paxton Integration Background"; } }
@@ -289,13 +289,13 @@ namespace AccessControl.Background
                                 // After a single door is silenced, the status refresh goes to the
                                 // last configured server item. The door's parent is used only when
                                 // there are no server items.
-                                var port = item.GetParent();
+                                var server = item.GetParent();
                                 var serverItems = GetItems(AccessControlDefinition.AccessControlServerKind);
                                 foreach (Item serverItem in serverItems)
                                 {
-                                    port = serverItem;
+                                    server = serverItem;
                                 }
-                                EventServerControl.Instance.ItemStatusChanged(port);
+                                EventServerControl.Instance.ItemStatusChanged(server);
                             }
                             else
                             {
@@ -516,7 +516,7 @@ namespace AccessControl.Background
             return !DoorOnline.ContainsKey(item) || DoorOnline[item];
         }
 
-        private void RQueue1OnDequeueHandler(EventStruct item)
+        private void EventQueueOnDequeueHandler(EventStruct item)
         {
             if (PaxtonLicenseHandler.Expired())
             {
@@ -618,7 +618,7 @@ namespace AccessControl.Background
             eventStruct.AccessEvent = true;
             eventStruct.Address = e.Address;
             eventStruct.EventType = e.EventType;
-            _rQueue1.Enqueue(eventStruct);
+            _eventQueue.Enqueue(eventStruct);
         }
 
         private void Net2ClientNet2DoorStatusChangedEvent(object sender, IEventView e)
@@ -627,7 +627,7 @@ namespace AccessControl.Background
             eventStruct.AccessEvent = false;
             eventStruct.Address = e.Address;
             eventStruct.EventType = e.AcuStatus;
-            _rQueue1.Enqueue(eventStruct);
+            _eventQueue.Enqueue(eventStruct);
         }
 
         /// <summary>
@@ -802,10 +802,10 @@ namespace AccessControl.Background
 
                     // The password comes from the server item, or is empty if it is not set. A
                     // non-null result with at least one entry counts as authenticated.
-                    var myclient = Net2Client.AuthenticateUser(AccessControlDefinition.UserDefaultId, password);
-                    if (myclient != null)
+                    var session = Net2Client.AuthenticateUser(AccessControlDefinition.UserDefaultId, password);
+                    if (session != null)
                     {
-                        bool authenticated = myclient.Count > 0;
+                        bool authenticated = session.Count > 0;
                         if (authenticated)
                         {
                             Disconnected = false;

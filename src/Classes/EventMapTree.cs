@@ -21,7 +21,7 @@ namespace AccessControl.Classes
         /// <summary>
         /// True once the user or the owner has closed the window.
         /// </summary>
-        public bool MyClosed { get; private set; }
+        public bool IsClosed { get; private set; }
 
         /// <summary>
         /// Replaces the shown tree with a copy of the source tree, fully expanded.
@@ -56,7 +56,7 @@ namespace AccessControl.Classes
 
         private void EventMapTree_FormClosed(object sender, FormClosedEventArgs e)
         {
-            MyClosed = true;
+            IsClosed = true;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace AccessControl.Panels
 {
 	public partial class EventMapping : UserControl
 	{
-		private static Point _myPoint = new Point(0,0);
+		private static Point _lastMouseLocation = new Point(0,0);
         private ViewItemConfiguration _viewItem;
         private Hashtable _milestoneEventsNames;
         private EventMapTree _tree;
@@ -420,7 +420,7 @@ namespace AccessControl.Panels
         {
             // The window may still exist after the user has closed it, so both checks are needed
             // before drawing or collapsing.
-            return _tree != null && _tree.MyClosed == false;
+            return _tree != null && _tree.IsClosed == false;
         }
 
         private void showAllButton_Click(object sender, EventArgs e)
@@ -555,13 +555,13 @@ namespace AccessControl.Panels
         private void net2ListBox_MouseMove(object sender, MouseEventArgs e)
         {
             // MouseMove fires repeatedly at the same spot; skipping unchanged points avoids
-            // resetting the tooltip each time. _myPoint is static and shared by all instances.
-            if (_myPoint == e.Location)
+            // resetting the tooltip each time. _lastMouseLocation is static and shared by all instances.
+            if (_lastMouseLocation == e.Location)
             {
                 return;
             }
-            _myPoint = e.Location;
-            int index = net2ListBox.IndexFromPoint(_myPoint);
+            _lastMouseLocation = e.Location;
+            int index = net2ListBox.IndexFromPoint(_lastMouseLocation);
             // IndexFromPoint returns -1 when the pointer is not over an item.
             if (index >= 0)
             {
