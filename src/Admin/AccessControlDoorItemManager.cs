@@ -319,8 +319,7 @@ namespace AccessControl.Admin
                         // is.
                         int.TryParse(item.Properties[serialKey], out serial);
                     }
-                    var door = AccessControl.Background.AccessControlBackgroundplugin.Net2Client.ViewDoors(serial);
-                    return door;
+                    return AccessControl.Background.AccessControlBackgroundplugin.Net2Client.ViewDoors(serial);
                 }
             }
             catch (Exception e)
@@ -339,10 +338,9 @@ namespace AccessControl.Admin
         {
             var stream = new System.IO.MemoryStream(256);
 
-            var formatting = System.Xml.Formatting.None;
             // A null encoding makes XmlTextWriter write UTF-8 with no encoding attribute, which
             // matches the UTF8 decoding at the end.
-            var writer = new System.Xml.XmlTextWriter(stream, null) { Formatting = formatting};
+            var writer = new System.Xml.XmlTextWriter(stream, null) { Formatting = System.Xml.Formatting.None };
 
             writer.WriteStartDocument();
             writer.WriteStartElement("details");

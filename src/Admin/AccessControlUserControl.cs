@@ -214,7 +214,7 @@ namespace AccessControl.Admin
         internal void UpdateItem(Item item)
         {
             item.Name = DisplayName;
-            item.Properties[AccessControlDefinition.DOOR + AccessControlDefinition.SERIAL] = (Serial).ToString(); 
+            item.Properties[AccessControlDefinition.DOOR + AccessControlDefinition.SERIAL] = Serial.ToString(); 
             item.Properties[AccessControlDefinition.CameraCount] = cameraListBox.Items.Count.ToString();
             // Indices are rewritten from 0, so the saved entries are contiguous regardless of how
             // they were read.
@@ -360,7 +360,7 @@ namespace AccessControl.Admin
                 pt = cameraListView.Location;
                 // Item positions are relative to the list view, so its location is added to place
                 // the menu in this control's coordinates. Only the first selected item is used.
-                contextMenuStrip1.Show(this, (int)lvItem.Position.X + pt.X, (int)lvItem.Position.Y + pt.Y);
+                contextMenuStrip1.Show(this, lvItem.Position.X + pt.X, lvItem.Position.Y + pt.Y);
                 break;
             }
         }

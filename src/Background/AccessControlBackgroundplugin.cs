@@ -736,10 +736,9 @@ namespace AccessControl.Background
                 if (monSet == MonitoringSet.Status || monSet == MonitoringSet.Both)
                 {
                     var stopped = _monitoredStatus.Where(acu => acu.Value).Select(acu => new { Res = Net2Client.StopMonitoringAcuStatus(acu.Key), sNo = acu.Key }).ToDictionary(op => op.sNo, op => op.Res);
-                    var ok = new List<bool>();
                     foreach (var stopped_ in stopped)
                     {
-                        ok.Add(_monitoredStatus[stopped_.Key] = false);
+                        _monitoredStatus[stopped_.Key] = false;
                     }
                 }
             }
@@ -979,7 +978,6 @@ namespace AccessControl.Background
         /// </summary>
         private void PostItDevice(int serial, short eventType)
         {
-            var count = 0;
             // The lock order is maps first, then doors. The nested lock on the same object
             // re-enters the Monitor and does not block.
             lock (_mapLockObj)
@@ -1007,9 +1005,9 @@ namespace AccessControl.Background
                                         {
                                             // If several keys parse to the same FQID, the last
                                             // match is used.
-                                            if (fqid.Equals(new FQID(((string)key))))
+                                            if (fqid.Equals(new FQID((string)key)))
                                             {
-                                                viewItemConfigurationData = ((XmlDocument)(table[key]));
+                                                viewItemConfigurationData = (XmlDocument)table[key];
                                             }
                                         }
                                         if (viewItemConfigurationData != null)
@@ -1037,7 +1035,6 @@ namespace AccessControl.Background
                                                     EnvironmentManager.Instance.Log(false, "PaxtonEventProcessing", "Posting to " + type, null);
 
                                                     EnvironmentManager.Instance.PostMessage(msg, evFqid);
-                                                    count++;
                                                 }
                                             }
                                         }
@@ -1074,7 +1071,6 @@ namespace AccessControl.Background
         /// </summary>
         private void PostItGeneral(int serial, short eventType)
         {
-            var count = 0;
             lock (_viewItemConfigurationLockObj)
             {
                 // Returns before taking the doors lock when the event type has no system mapping.
@@ -1098,7 +1094,6 @@ namespace AccessControl.Background
                                         EnvironmentManager.Instance.Log(false, "PaxtonProcessEvent", "Post without a sender", null);
                                         var msg = new Message(MessageId.Control.TriggerCommand);
                                         EnvironmentManager.Instance.PostMessage(msg, eventFqid);
-                                        count++;
                                     }
                                     continue;
                                 }
@@ -1124,7 +1119,6 @@ namespace AccessControl.Background
                                     {
                                         EnvironmentManager.Instance.Log(false, "PaxtonProcessEvent", "Posting to " + type, null);
                                         EnvironmentManager.Instance.PostMessage(msg, eventFqid, fqid);
-                                        count++;
                                     }
                                 }
                             }
