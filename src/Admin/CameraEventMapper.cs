@@ -141,8 +141,8 @@ namespace AccessControl.Admin
         private TreeNode AddGroup(Item server)
         {
             var node = new TreeNode(server.Name) { ImageIndex = 4, SelectedImageIndex = 4 };
-            var merged = server.GetChildren();
-            foreach (var item in merged)
+            var children = server.GetChildren();
+            foreach (var item in children)
             {
                 if (item.FQID.Kind != Kind.TriggerEvent)
                     continue;

@@ -71,7 +71,7 @@ namespace AccessControl.Background
         /// </summary>
         private static readonly Dictionary<int, bool> _monitoredAcu = new Dictionary<int, bool>();
         private static readonly Dictionary<int, bool> _monitoredStatus = new Dictionary<int, bool>();
-        private Hashtable _loadDoorConfiguration;
+        private Hashtable _doorConfiguration;
         private List<Item> _doors;
         private ViewItemConfiguration _viewItemConfiguration;
         /// <summary>
@@ -429,8 +429,8 @@ namespace AccessControl.Background
         private List<Item> LoadPaxtonConfig()
         {
             EnvironmentManager.Instance.Log(false, "LoadPaxtonConfig", "loading", null);
-            var systemItems = GetItems(AccessControlDefinition.AccessControlDoorKind);
-            foreach (Item item in systemItems)
+            var doorItems = GetItems(AccessControlDefinition.AccessControlDoorKind);
+            foreach (Item item in doorItems)
             {
                 var serial = 0;
                 var doorSerial = AccessControlDefinition.DOOR + AccessControlDefinition.SERIAL;
@@ -456,7 +456,7 @@ namespace AccessControl.Background
                 _asyncWorker = new Thread(StartAcuMonitoring) { Name = "ACUMonitorStart", IsBackground = true };
                 _asyncWorker.Start(MonitoringSet.Both);
             }
-            return systemItems;
+            return doorItems;
         }
 
         /// <summary>
@@ -481,9 +481,9 @@ namespace AccessControl.Background
             {
                 _viewItem = LoadSystemConfiguration();
             }
-            if (kind == AccessControlDefinition.AccessControlDoorKind || _loadDoorConfiguration == null)
+            if (kind == AccessControlDefinition.AccessControlDoorKind || _doorConfiguration == null)
             {
-                _loadDoorConfiguration = LoadDoorConfiguration();
+                _doorConfiguration = LoadDoorConfiguration();
             }
 
             if (_paxtonConfigItem == null) 
@@ -492,7 +492,7 @@ namespace AccessControl.Background
             if (_viewItem == null) 
                 return null;
             
-            Maps = _loadDoorConfiguration;
+            Maps = _doorConfiguration;
             ViewItem = _viewItem;
             // Doors must be set before monitoring starts, because LoadPaxtonConfig may start the
             // monitoring thread.
