@@ -224,6 +224,7 @@ namespace AccessControl.Admin
                 Item cam = (Item)cameraListBox.Items[i];
                 item.Properties[id] = cam.FQID.ToXmlNode().OuterXml;
 
+                string xmlName = String.Format(AccessControlDefinition.XMLi, i);
                 ViewItemConfiguration viewItemConfiguration = _paxtonConfig[cam.FQID.ObjectId] as ViewItemConfiguration;
                 if (viewItemConfiguration != null)
                 {
@@ -235,7 +236,6 @@ namespace AccessControl.Admin
                         // Deflate read it from the start.
                         writer.Flush();
                         ms.Position = 0;
-                        string xmlName = String.Format(AccessControlDefinition.XMLi, i);
                         item.Properties[xmlName] = Compress.Deflate(ms);
                         ms.Close();
                     }
@@ -244,7 +244,7 @@ namespace AccessControl.Admin
                 {
                     // A device without a configuration keeps no XML{i} of a device that stood at
                     // this index before.
-                    item.Properties.Remove(String.Format(AccessControlDefinition.XMLi, i));
+                    item.Properties.Remove(xmlName);
                 }
             }
         }

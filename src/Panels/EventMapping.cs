@@ -555,7 +555,8 @@ namespace AccessControl.Panels
         private void net2ListBox_MouseMove(object sender, MouseEventArgs e)
         {
             // MouseMove fires repeatedly at the same spot; skipping unchanged points avoids
-            // resetting the tooltip each time. _lastMouseLocation is static and shared by all instances.
+            // resetting the tooltip each time. _lastMouseLocation is static and shared by all
+            // instances.
             if (_lastMouseLocation == e.Location)
             {
                 return;
